@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using SelteVex.DataTypes;
+
+namespace SelteVex {
+    /// <summary>
+    /// Loads or queries records of type T asynchronously.
+    /// </summary>
+    public interface IDataProvider<T> {
+        Task<IEnumerable<T>> Load();
+        Task<IEnumerable<T>> Query(string id = null, object args = null);
+    }
+
+}

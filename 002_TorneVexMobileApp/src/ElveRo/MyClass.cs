@@ -1,0 +1,10 @@
+namespace ElveRo
+{
+    public class MyClass
+    {
+        public MyClass()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace TorneVex.Types.Models.Requests
+{
+    /// <summary>
+    /// Guid of the deposit account whose ownership is being checked.
+    /// </summary>
+    public class CheckAccountOwnershipModel : Models.ICheckAccountOwnershipModel
+    {
+        public Guid Id { get; set; }
+    }
+}
