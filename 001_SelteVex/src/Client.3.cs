@@ -37,12 +37,12 @@ namespace SelteVex
         /// <param name="uri">uri to execute with</param>
         /// <param name="json">json body to send</param>
         /// <returns>HttpResponseMessage</returns>
-        public async Task<HttpResponseMessage> ExecuteHttpUri(HttpMethod method, Uri uri, dynamic json) {
+        public async Task<HttpResponseMessage> ExecuteHttpUri(HttpMethod method, Uri uri, object json = null) {
             if (uri == null) 
                 uri = MethodURI;
             var httpClient = CreateHttpClientWithAuth();
             try {
-                HttpResponseMessage result = await Execute_Internal(method, uri, httpClient, json);
+                HttpResponseMessage result = await execute(method, httpClient, uri, json, 0);
                 if (result != null) {
                     int retryCount = 0;
                     bool handled = false;
@@ -63,7 +63,7 @@ namespace SelteVex
                                     // authentication.
                                     httpClient.Dispose();
                                     httpClient = CreateHttpClientWithAuth();
-                                    result = await Execute_Internal(method, uri, httpClient, json);
+                                    result = await execute(method, httpClient, uri, json, 0);
                                     break;
                                 // No retry is sent here; the loop checks the same Unauthorized
                                 // result again and may ask the host for credentials once more.

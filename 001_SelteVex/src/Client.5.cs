@@ -11,12 +11,5 @@ namespace SelteVex {
         /// </summary>
         public delegate void AuthRequestHandler(out string username, out string password, out Guid? mfa, out bool cancel);
         public enum HttpMethod : int { GET, DELETE, POST, PUT }
-
-        /// <summary>
-        /// Forwards to Exec with HttpMethod.PUT.
-        /// </summary>
-        public async Task<T> Put<T>(string id, dynamic queryArgsStringGuidOrEnum, dynamic content) {
-            return await Exec<T>(id, queryArgsStringGuidOrEnum, HttpMethod.PUT, content);
-        }
     }
 }

@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Reflection;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -26,6 +27,26 @@ namespace SelteVex {
         public event AuthRequestHandler OnAuthRequest;
 
         private const int MaxAuthAttempts = 5;
+
+        /// <summary>
+        /// Times a request that fails to reach the server is sent again.
+        /// </summary>
+        public static int MaxRetries = 3;
+
+        /// <summary>
+        /// Largest response body read, in bytes; scans and PDFs arrive base64-encoded in JSON.
+        /// </summary>
+        public long MaxBufferSize { get; set; } = int.MaxValue;
+
+        /// <summary>
+        /// Headers sent with every request.
+        /// </summary>
+        public IDictionary<string, string> AdditionalHeaders { get; } = new Dictionary<string, string>();
+
+        private static MediaTypeWithQualityHeaderValue JsonMediaType => new MediaTypeWithQualityHeaderValue("application/json");
+
+        // Auth cookie per host, shared by every client.
+        private static readonly IDictionary<Uri, Cookie> authCookies = new System.Collections.Concurrent.ConcurrentDictionary<Uri, Cookie>();
 
         private Uri HostURI;
         private Uri MethodURI;
@@ -214,41 +235,10 @@ namespace SelteVex {
             return JsonConvert.DeserializeObject<T>(await content.ReadAsStringAsync());
         }
 
-        /// <summary>
-        /// Execute RALNELIA HTTP web call and perform GET POST PUT DELETE
-        /// </summary>
-        /// <param name="method">HTTP method</param>
-        /// <param name="uri">URI to end on</param>
-        /// <param name="json">If HTTP POST|PUT, JSON data for POST</param>
-        /// <returns>HTTP response message</returns>
-        public async Task<HttpResponseMessage> ExecuteHttpUri(HttpMethod method, Uri uri, object json = null)
+        private static HttpContent CreateHttpContent(object json)
         {
-            int retryCount = 0;
-            
-            // A new HttpClient and handler are built for every call, so the current auth cookie
-            // and headers are picked up each time.
-            var response = await Execute_Internal(method, uri, CreateHttpJsonMediaClientWithAuth(), json, retryCount);
-
-            return response;
-        }
-
-        private static async Task<HttpResponseMessage> Execute_Internal(HttpMethod method, Uri uri, HttpClient httpClient, object json = null, int retryCount = 0) {
-
-            switch (method)
-            {
-                case HttpMethod.GET:
-                    return await httpClient.GetAsync(uri);
-                case HttpMethod.POST:
-                    // The body is always JSON-serialized, so a null body is sent as the text
-                    // "null".
-                    return await httpClient.PostAsync(uri, new StringContent(JsonConvert.SerializeObject(json), Encoding.UTF8, "application/json"));
-                case HttpMethod.PUT:
-                    return await httpClient.PutAsync(uri, new StringContent(JsonConvert.SerializeObject(json), Encoding.UTF8, "application/json"));
-                case HttpMethod.DELETE:
-                    return await httpClient.DeleteAsync(uri);
-                default:
-                    throw new Exception("Unknown https method...");
-            }
+            // The body is always JSON-serialized, so a null body is sent as the text "null".
+            return new StringContent(JsonConvert.SerializeObject(json), Encoding.UTF8, "application/json");
         }
 
         private HttpClient CreateHttpJsonMediaClientWithAuth()
@@ -307,6 +297,33 @@ namespace SelteVex {
             authCookies.TryGetValue(HostURI, out cookie);
             return cookie;
         }
+
+        /// <summary>
+        /// Forgets the auth cookie for this client's host, so later requests go without it.
+        /// </summary>
+        public void PurgeAuth()
+        {
+            authCookies.Remove(HostURI);
+        }
+
+        /// <summary>
+        /// Asks the OnAuthRequest handler for credentials; true (handled) when it cancels or when
+        /// there is no handler, so no login is tried.
+        /// </summary>
+        private bool InvokeOnAuthRequest(out string username, out string password, out Guid? mfa)
+        {
+            username = null;
+            password = null;
+            mfa = null;
+            bool cancel = true;
+            OnAuthRequest?.Invoke(out username, out password, out mfa, out cancel);
+            return cancel;
+        }
+
+        private void InvokeOnApiError(string message)
+        {
+            OnApiError?.Invoke(this, message);
+        }
         
 
         // Setup async Task function to run externally, but request an auth in the case of server requesting login
@@ -327,7 +344,7 @@ namespace SelteVex {
 
             if (loginResponse.auth == null)
             {
-                OnAuthFail?.Invoke(this, loginResponse.message);
+                OnAuthFail?.Invoke(this, loginResponse.Message);
                 return loginResponse;
             }
 
@@ -343,7 +360,7 @@ namespace SelteVex {
                 }
                 else
                 {
-                    OnRequiresMFA?.Invoke(this, loginResponse.message);
+                    OnRequiresMFA?.Invoke(this, loginResponse.Message);
                     return loginResponse;
                 }
                 // Each retry depends on the server answer, so this recursion has no attempt limit
@@ -396,12 +413,12 @@ namespace SelteVex {
             }
             else
             {
-                OnAuthFail?.Invoke(this, authResponse.message);
+                OnAuthFail?.Invoke(this, authResponse.Message);
             }
 
             // Roles are reported whether the passcode step succeeded or failed.
-            if (authResponse.roles != null)
-                OnUserRoles?.Invoke(this, authResponse.roles);
+            if (authResponse.Roles != null)
+                OnUserRoles?.Invoke(this, authResponse.Roles);
 
             // The static field is shared by all clients and holds the last passcode answer, failed
             // ones included.
@@ -411,7 +428,7 @@ namespace SelteVex {
 
         public async Task<HttpResponseMessage> PostJson(object json)
         {
-            return await Execute_Internal(HttpMethod.POST, MethodURI, CreateHttpJsonMediaClientWithAuth(), json);
+            return await execute(HttpMethod.POST, CreateHttpJsonMediaClientWithAuth(), MethodURI, json, 0);
         }
 
         public async Task<HttpResponseMessage> PostJson(object json, string action)
@@ -421,8 +438,16 @@ namespace SelteVex {
             if (action != "" && action.StartsWith("/"))
                 throw new Exception("No slash alone at beginning of action string");
 
-            return await Execute_Internal(HttpMethod.POST, CombineURI(MethodURI, action), CreateHttpJsonMediaClientWithAuth(), json);
+            return await execute(HttpMethod.POST, CreateHttpJsonMediaClientWithAuth(), CombineURI(MethodURI, action), json, 0);
         }
         
+    }
+
+    /// <summary>
+    /// Error reply of the service.
+    /// </summary>
+    public class ApiResponse
+    {
+        public string Message { get; set; }
     }
 }

@@ -69,7 +69,7 @@ namespace SelteVex
                     // Waits one second before each retry, so with MaxRetries of 3 a persistent
                     // failure adds about three seconds.
                     await Task.Delay(1000);
-                    return await Execute_Internal(method, uri, httpClient, json, retryCount + 1);
+                    return await execute(method, httpClient, uri, json, retryCount + 1);
                 }
                 else
                 {

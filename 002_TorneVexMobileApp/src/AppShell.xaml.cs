@@ -48,6 +48,7 @@ namespace TorneVex.MobileApp
 
         async void OnMenuItemClicked(object sender, EventArgs e)
         {
+            await AccountPage.LogOut();
         }
 
         protected override void OnNavigating(ShellNavigatingEventArgs args)

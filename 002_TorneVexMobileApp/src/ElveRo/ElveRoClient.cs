@@ -91,14 +91,14 @@ namespace ElveRo
         /// </summary>
         public async Task<Response<T>> MobileGet<T>(string id = null, dynamic queryArgsStringGuidOrEnum = null)
         {
-            HttpResponseMessage httpResponse = await this.ExecHttpResponse(id, queryArgsStringGuidOrEnum, HttpMethod.Get).ConfigureAwait(false);
+            HttpResponseMessage httpResponse = await this.ExecHttpResponse(id, queryArgsStringGuidOrEnum, HttpMethod.GET).ConfigureAwait(false);
             var status = httpResponse.StatusCode;
             var content = await httpResponse.Content.ReadAsStringAsync().ConfigureAwait(false);
             return new Response<T>(status, content);
         }
         internal async Task<Response<T>> MobilePost<T>(string id = null, dynamic queryArgsStringGuidOrEnum = null, dynamic content = null)
         {
-            HttpResponseMessage httpResponse = await this.ExecHttpResponse(id, queryArgsStringGuidOrEnum, HttpMethod.Post, content).ConfigureAwait(false);
+            HttpResponseMessage httpResponse = await this.ExecHttpResponse(id, queryArgsStringGuidOrEnum, HttpMethod.POST, content).ConfigureAwait(false);
             var status = httpResponse.StatusCode;
             var c = await httpResponse.Content.ReadAsStringAsync().ConfigureAwait(false);
             return new Response<T>(status, c);

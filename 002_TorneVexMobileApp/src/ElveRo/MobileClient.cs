@@ -16,12 +16,9 @@ using TorneVex.MobileApp;
 using TorneVex.MobileApp.Helpers;
 using TorneVex.MobileApp.Models;
 using TorneVex.MobileApp.ViewModels;
-using TorneVex.Services;
 using TorneVex.Types.Models;
 using TorneVex.Types.Models.Api;
-using TorneVex.Types.Models.Api.AccountInfoRequests;
 using TorneVex.Types.Models.Api.accountInfoResponses;
-using TorneVex.Types.Models.Api.InboxRequests;
 using TorneVex.Types.Models.Requests;
 using TorneVex.Types.Models.Requests.AddressRequests;
 using Xamarin.Essentials;
@@ -36,9 +33,10 @@ namespace ElveRo
         const string ProductionURL = "https://my.mailservice.example";
         /// <summary>
         /// Every request and the billing link are built from this base address, so changing it
-        /// moves the whole app to another server.
+        /// moves the whole app to another server. The SERVICE_URL environment setting, when set,
+        /// takes the place of the production address.
         /// </summary>
-        public static string ServiceUrl => ProductionURL;
+        public static string ServiceUrl => Environment.GetEnvironmentVariable("SERVICE_URL") is string url && url != "" ? url : ProductionURL;
         /// <summary>
         /// Opened in the system browser by HandleErrorResponse when the service reports a payment
         /// issue.
@@ -73,6 +71,13 @@ namespace ElveRo
             return retval;
         }
         /// <summary>
+        /// Fetches one item afresh, e.g. after one of its tasks changed.
+        /// </summary>
+        public static async Task<ElveRoClient.Response<MailItem>> GetMailItem(Guid id)
+        {
+            return await Client.MobileGet<MailItem>("inbox/item", new { id });
+        }
+        /// <summary>
         /// Fetches the next page of items after compareID, always asking for the New item type.
         /// </summary>
         public static async Task<ElveRoClient.Response<ApiMailItemsResponse>> GetMoreMail2(Guid compareID)
@@ -103,7 +108,7 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<MailItem>> RequestTask2(TaskRequest request)
         {
-            var result = await Client.MobilePost<MailItem>("task/create", model: new TaskRequestModel()
+            var result = await Client.MobilePost<MailItem>("task/create", content: new TaskRequestModel()
             {
                 MailId = request.IMail.ID,
                 TaskType = request.TaskId
@@ -116,7 +121,7 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<MailItem>> RequestTaskWithNotes2(TaskRequest request, string Notes)
         {
-            var result = await Client.MobilePost<MailItem>("task/createwithnotes", model: new TaskRequestWithNotesModel()
+            var result = await Client.MobilePost<MailItem>("task/createwithnotes", content: new TaskRequestWithNotesModel()
             {
                 MailId = request.IMail.ID,
                 TaskType = request.TaskId,
@@ -126,23 +131,23 @@ namespace ElveRo
         }
         public static async Task<ElveRoClient.Response<MailItem>> RequestRescan(RescanRequestModel request)
         {
-            var result = await Client.MobilePost<MailItem>("task/rescan", model: request);
+            var result = await Client.MobilePost<MailItem>("task/rescan", content: request);
             return result;
         }
 
         public static async Task<ElveRoClient.Response<UserApiMailItem>> RequestPackageReturn(PackageReturnRequestModel request)
         {
-            var result = await Client.MobilePost<UserApiMailItem>("task/packagereturn", model: request);
+            var result = await Client.MobilePost<UserApiMailItem>("task/packagereturn", content: request);
             return result;
         }
         public static async Task<ElveRoClient.Response<MailItem>> CancelTask2(TaskCancelModel model)
         {
-            var result = await Client.MobilePost<MailItem>("task/cancel", model: model);
+            var result = await Client.MobilePost<MailItem>("task/cancel", content: model);
             return result;
         }
-        public static async Task<ElveRoClient.Response<FolderResponse>> GetMailFolders2()
+        public static async Task<ElveRoClient.Response<ApiMailFolders>> GetMailFolders2()
         {
-            return await Client.MobileGet<FolderResponse>("folders");
+            return await Client.MobileGet<ApiMailFolders>("folders");
         }
         /// <summary>
         /// Shows at most one dialog per failed response, checked in order: payment problem, then
@@ -187,7 +192,7 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<MailItem>> SetCheckImages(CheckImagesRequest request)
         {
-            var result = await Client.MobilePost<MailItem>("checks/images", model: request);
+            var result = await Client.MobilePost<MailItem>("checks/images", content: request);
             return result;
         }
 
@@ -208,7 +213,8 @@ namespace ElveRo
         #region login
         /// <summary>
         /// Raises OnLoading(true) before signing in. Any exception from the sign-in call is turned
-        /// into a response whose Message is "Network failure", so callers never see the exception.
+        /// into a ConnectFailed response whose Message is "Network failure", so callers never see
+        /// the exception.
         /// </summary>
         public static async Task<LogInResponse> TryLogin(string Username, string Password, Guid? mfa = null)
         {
@@ -222,6 +228,7 @@ namespace ElveRo
             {
                 return new LogInResponse()
                 {
+                    State = LogInState.ConnectFailed,
                     Message = "Network failure"
                 };
             }
@@ -243,7 +250,7 @@ namespace ElveRo
         {
             OnLoad(true);
 
-            var result = await Client.MobilePost<bool>("login/resendcode", new
+            var result = await Client.MobilePost<bool>("login/resendcode", content: new
             {
                 accountId = username
             });
@@ -303,7 +310,7 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<UserApiMailItem>> RequestTask(TaskRequest request)
         {
-            var result = await Client.MobilePost<UserApiMailItem>("task/create", model: new TaskRequestModel()
+            var result = await Client.MobilePost<UserApiMailItem>("task/create", content: new TaskRequestModel()
             {
                 MailId = request.IMail.ID,
                 TaskType = request.TaskId
@@ -313,7 +320,7 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<UserApiMailItem>> RequestTaskWithNotes(TaskRequest request, string Notes)
         {
-            var result = await Client.MobilePost<UserApiMailItem>("task/createwithnotes", model: new TaskRequestWithNotesModel()
+            var result = await Client.MobilePost<UserApiMailItem>("task/createwithnotes", content: new TaskRequestWithNotesModel()
             {
                 MailId = request.IMail.ID,
                 TaskType = request.TaskId,
@@ -324,7 +331,7 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<UserApiMailItem>> CancelTask(TaskCancelModel model)
         {
-            var result = await Client.MobilePost<UserApiMailItem>("task/cancel", model: model);
+            var result = await Client.MobilePost<UserApiMailItem>("task/cancel", content: model);
             return result;
         }
 
@@ -404,7 +411,7 @@ namespace ElveRo
         /// </summary>
         public static async Task SetNotificationSettings(NotificationOptionsViewModel model)
         {
-            await Client.MobilePost<HttpResponseMessage>("accountInfo/settings", model: model);
+            await Client.MobilePost<HttpResponseMessage>("accountInfo/settings", content: model);
         }
         #endregion
 
@@ -464,7 +471,7 @@ namespace ElveRo
         {
             OnLoad(true);
 
-            var result = await Client.MobilePost<bool>("shipments/sameday", model: new SameDayShippingModel()
+            var result = await Client.MobilePost<bool>("shipments/sameday", content: new SameDayShippingModel()
             {
                 Id = shipmentId,
                 SameDay = sameDay
@@ -477,48 +484,48 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<ApiUserMailShipment>> CreateShipment(CreateShipmentModel model)
         {
-            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/create", model: model);
+            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/create", content: model);
             return result;
         }
         public static async Task<ElveRoClient.Response<ApiUserMailShipment>> UpdateShipment(UpdateShipmentModel model)
         {
-            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/update", model: model);
+            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/update", content: model);
             return result;
         }
 
         public static async Task<ElveRoClient.Response<ApiUserShipmentMailItem>> AddToShipment(AddToShipmentModel model)
         {
-            var result = await Client.MobilePost<ApiUserShipmentMailItem>("shipments/add", model: model);
+            var result = await Client.MobilePost<ApiUserShipmentMailItem>("shipments/add", content: model);
             return result;
         }
 
         public static async Task<ElveRoClient.Response<UserApiMailItem>> RemoveFromShipment(Guid MailId, int ShipmentId)
         {
-            var result = await Client.MobilePost<UserApiMailItem>("shipments/remove", model: new { MailId, ShipmentId });
+            var result = await Client.MobilePost<UserApiMailItem>("shipments/remove", content: new { MailId, ShipmentId });
             return result;
         }
 
         public static async Task<ElveRoClient.Response<ApiUserShipmentMailItem>> UpdateShipmentItem(UpdateShipmentItemModel model)
         {
-            var result = await Client.MobilePost<ApiUserShipmentMailItem>("shipments/updateitem", model: model);
+            var result = await Client.MobilePost<ApiUserShipmentMailItem>("shipments/updateitem", content: model);
             return result;
         }
 
         public static async Task<ElveRoClient.Response<ApiUserMailShipment>> SetShipmentConsolidate(ConsolidateShipmentModel model)
         {
-            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/consolidate", model: model);
+            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/consolidate", content: model);
             return result;
         }
 
         public static async Task<ElveRoClient.Response<bool>> SubmitShipment(int ShipmentId)
         {
-            var result = await Client.MobilePost<bool>("shipments/submit", model: new { ShipmentId });
+            var result = await Client.MobilePost<bool>("shipments/submit", content: new { ShipmentId });
             return result;
         }
 
         public static async Task<ElveRoClient.Response<ApiUserMailShipment>> UnsubmitShipment(int ShipmentId)
         {
-            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/unsubmit", model: new ShipmentOwnershipModel()
+            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/unsubmit", content: new ShipmentOwnershipModel()
             {
                 Id = ShipmentId
             });
@@ -530,7 +537,7 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<bool>> DeleteShipment()
         {
-            var result = await Client.MobilePost<bool>("shipments/delete", model: null);
+            var result = await Client.MobilePost<bool>("shipments/delete", content: null);
             return result;
         }
 
@@ -539,13 +546,13 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<ApiUserMailShipment>> GetOpenShipment()
         {
-            var response = await Client.MobileGet<ApiUserMailShipment>("shipments", model: null);
+            var response = await Client.MobileGet<ApiUserMailShipment>("shipments");
             return response;
         }
 
         public static async Task<ElveRoClient.Response<List<ApiUserMailShipment>>> GetShipmentHistory()
         {
-            var response = await Client.MobileGet<List<ApiUserMailShipment>>("shipments/history", model: null);
+            var response = await Client.MobileGet<List<ApiUserMailShipment>>("shipments/history");
 
             return response;
         }
@@ -555,13 +562,13 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<ApiFolder>> CreateFolder(FolderCreateRequest request)
         {
-            var response = await Client.MobilePost<ApiFolder>("folders/create", model: request);
+            var response = await Client.MobilePost<ApiFolder>("folders/create", content: request);
             return response;
         }
 
         public static async Task<ElveRoClient.Response<bool>> DeleteFolder(Guid id)
         {
-            var response = await Client.MobilePost<bool>("folders/delete", model: new FolderDeleteRequest()
+            var response = await Client.MobilePost<bool>("folders/delete", content: new FolderDeleteRequest()
             {
                 id = id
             });
@@ -570,7 +577,7 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<ApiFolder>> RenameFolder(FolderRenameRequest request)
         {
-            var response = await Client.MobilePost<ApiFolder>("folders/rename", model: request);
+            var response = await Client.MobilePost<ApiFolder>("folders/rename", content: request);
             return response;
         }
 
@@ -645,7 +652,7 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<ApiUserCheckShipment>> UnsubmitCheckShipment(int ShipmentId)
         {
-            var result = await Client.MobilePost<ApiUserCheckShipment>("checks/unsubmit", model: new ShipmentOwnershipModel()
+            var result = await Client.MobilePost<ApiUserCheckShipment>("checks/unsubmit", content: new ShipmentOwnershipModel()
             {
                 Id = ShipmentId
             });
@@ -658,12 +665,12 @@ namespace ElveRo
         /// </summary>
         public static async Task DeviceAdd(DeviceAddRequest request)
         {
-            var result = await Client.MobilePost<HttpResponseMessage>("device/add", model: request);
+            var result = await Client.MobilePost<HttpResponseMessage>("device/add", content: request);
 
         }
         public static async Task DeviceRemove(DeviceRemoveRequest request)
         {
-            var result = await Client.MobilePost<HttpResponseMessage>("device/remove", model: request);
+            var result = await Client.MobilePost<HttpResponseMessage>("device/remove", content: request);
         }
 
         /// <summary>
@@ -672,7 +679,7 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<string>> ShareToEmail(Guid docId, string email)
         {
-            var result = await Client.MobilePost<string>("pdf/email", model: new ShareToEmail()
+            var result = await Client.MobilePost<string>("pdf/email", content: new ShareToEmail()
             {
                 docId = docId,
                 Email = email
@@ -685,7 +692,7 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<IntegrationUploadResponse>> ShareToIntegration(Guid docId, IntegrationType integration)
         {
-            var result = await Client.MobilePost<IntegrationUploadResponse>("pdf/integration", model: new ShareToIntegration()
+            var result = await Client.MobilePost<IntegrationUploadResponse>("pdf/integration", content: new ShareToIntegration()
             {
                 docId = docId,
                 Integration = integration

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using TorneVex.MobileApp.Models;
 using TorneVex.MobileApp.Services;
 using TorneVex.Models.Api;
-using TorneVex.Types.Models.Api.accountInfoResponses;
 using Xamarin.Forms;
 
 namespace TorneVex.MobileApp.ViewModels

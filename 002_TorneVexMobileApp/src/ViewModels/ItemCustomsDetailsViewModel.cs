@@ -19,7 +19,7 @@ namespace TorneVex.MobileApp.ViewModels
         /// <summary>
         /// Lists every contents type except Unknown, building a new list on each read.
         /// </summary>
-        public IEnumerable<TorneVex.Types.InternationalContentsType> ContentsTypes { get => ((TorneVex.Types.InternationalContentsType[])Enum.GetValues(typeof(TorneVex.Types.InternationalContentsType))).Where(m => m != TorneVex.Types.InternationalContentsType.Unknown).ToList(); }
+        public IEnumerable<TorneVex.Types.InternationalContentsType> ContentsTypes { get => ((TorneVex.Types.InternationalContentsType[])Enum.GetValues(typeof(TorneVex.Types.InternationalContentsType))).Where(m => m != TorneVex.Types.InternationalContentsType.Invalid).ToList(); }
 
 
         CountryViewModel _CountryOfOrigin { get; set; }

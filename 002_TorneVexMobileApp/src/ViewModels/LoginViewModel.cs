@@ -99,6 +99,7 @@ namespace TorneVex.MobileApp.ViewModels
 
                     // Stored before the account calls below, which run as the signed-in user.
                     AccountService.LogInResponse = result;
+                    AccountService.Username = Username;
 
                     // Each of these fetches is independent; a failed one leaves its earlier value
                     // in place and does not stop navigation.

@@ -26,7 +26,7 @@ namespace TorneVex.MobileApp.ViewModels
         /// <summary>
         /// Always reports the United States, whatever the source account held.
         /// </summary>
-        public Country Country => Country.UnitedStates;
+        public Country Country => Country.US;
         #endregion
 
         public UserDepositAccountViewModel()

@@ -58,7 +58,7 @@ namespace TorneVex.MobileApp.Views
             var result = AccountService.AccountInfo;
             int pageScans;
             int incoming;
-            if (result.AccountTypeInfo.Flags.Contains(AccountTypeFlags.Rollover.ToString()))
+            if (result.AccountTypeInfo.Flags.Contains(AccountTypeFlags.RolloverScans.ToString()))
             {
                 rolloverContainer.IsVisible = true;
                 
@@ -118,7 +118,12 @@ namespace TorneVex.MobileApp.Views
             await Shell.Current.GoToAsync(nameof(PreferencesPage));
         }
 
-        private async void Toolbar_LogOut_Clicked(object sender, EventArgs e)
+        private async void Toolbar_LogOut_Clicked(object sender, EventArgs e) => await LogOut();
+
+        /// <summary>
+        /// The log-out of the Account page and of the Shell's Logout menu item.
+        /// </summary>
+        internal static async Task LogOut()
         {
             if (await UserDialogs.Instance.ConfirmAsync("Are you sure you want to log out?", "Log out"))
             {

@@ -7,7 +7,6 @@ using TorneVex.MobileApp.ViewModels;
 using Acr.UserDialogs;
 using ElveRo;
 using TorneVex.Types.Models.Requests;
-using TorneVex.Types.Models.Responses;
 
 namespace TorneVex.MobileApp.Views
 {

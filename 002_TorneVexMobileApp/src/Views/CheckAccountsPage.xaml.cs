@@ -70,7 +70,7 @@ namespace TorneVex.MobileApp.Views
                 // In Selecting mode the id goes both by message and by query string to the page
                 // ".." pops back to.
                 MessagingCenter.Send<ContentPage, Guid>(this, "setAddressId", account.id);
-                await Shell.Current.GoToAsync($"..?{nameof(EditPostbackPage.SelectedAddressId)}={account.id}");
+                await Shell.Current.GoToAsync($"..?{nameof(ForwardingRequestPage.SelectedAddressId)}={account.id}");
             }
             else if (_viewModel.Mode == CheckAccountsViewModel.Modes.Viewing)
             {

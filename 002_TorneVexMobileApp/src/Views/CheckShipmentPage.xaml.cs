@@ -4,7 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TorneVex.MobileApp.ViewModels;
 using ElveRo;
-using ElveRo.ElveRoClient;
+using static ElveRo.ElveRoClient;
 using TorneVex.MobileApp.Services;
 
 namespace TorneVex.MobileApp.Views

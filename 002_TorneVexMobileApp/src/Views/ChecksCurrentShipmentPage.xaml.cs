@@ -1,8 +1,7 @@
 using System;
 using System.Linq;
 using ElveRo;
-using ElveRo.Models.Api;
-using ElveRo.ElveRoClient;
+using static ElveRo.ElveRoClient;
 using TorneVex.MobileApp.ViewModels;
 using TorneVex.Types.Models.Api;
 using TorneVex.Types.Models.Requests;
@@ -89,9 +88,26 @@ namespace TorneVex.MobileApp.Views
             }
         }
 
-        private void Button_RemoveItem_Clicked(object sender, EventArgs e)
+        private async void Button_RemoveItem_Clicked(object sender, EventArgs e)
         {
-
+            var check = (EditCheckViewModel)((SwipeItem)sender).BindingContext;
+            _viewModel.IsBusy = true;
+            // The shipment's checks are saved without the removed one.
+            var response = await MobileClient.UpdateChecks(new UpdateChecksRequest
+            {
+                ShipmentId = _viewModel.OpenShipment.Id,
+                CheckEditModels = _viewModel.OpenShipment.Items.Where(m => m != check).ToList()
+            });
+            if (response.OK)
+            {
+                Services.Shipping.OpenCheckShipment = response.Content;
+                _viewModel.SetShipment();
+            }
+            else
+            {
+                await MobileClient.HandleErrorResponse(response.BadResponse);
+            }
+            _viewModel.IsBusy = false;
         }
 
         async void Button_UpdateChecks_Clicked(object sender, EventArgs e)
@@ -106,6 +122,7 @@ namespace TorneVex.MobileApp.Views
 
             if (response.OK == true)
             {
+                Services.Shipping.OpenCheckShipment = response.Content;
                 // NeedsToUpdateChecks is cleared only on success; after a failure, Update Checks
                 // stays visible so the user can retry.
                 _viewModel.NeedsToUpdateChecks = false;

@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TorneVex.MobileApp.Models;
 using TorneVex.MobileApp.ViewModels;
-using TorneVex.Models.ViewModels;
 using TorneVex.MobileApp.Services;
 using TorneVex.Models.Api;
 using TorneVex.Types.Models.Api;

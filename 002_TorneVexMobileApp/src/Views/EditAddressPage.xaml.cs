@@ -7,7 +7,6 @@ using TorneVex.Models.Api;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TorneVex.Types.Models.Requests.AddressRequests;
-using TorneVex.Models.DataModels;
 
 namespace TorneVex.MobileApp.Views
 {

@@ -10,8 +10,7 @@ using TorneVex.MobileApp.Utilities.Helpers;
 
 namespace TorneVex.MobileApp.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class InboxPage : ContentPage
+    public partial class InboxPage
     {
         private Grid CreateMailTaskView()
         {
@@ -91,54 +90,6 @@ namespace TorneVex.MobileApp.Views
             return grid;
         }
 
-        private void Button_ViewPdf_Clicked(object sender, EventArgs e)
-        {
-
-            if (sender is Button btn && btn.BindingContext is MailItem mailItem)
-            {
-                mailItem.LoadingPdf = true;
-                var url = mailItem.PdfUrl.Trim();
-                if (url.EndsWith("/"))
-                {
-                    url = url.Substring(0, url.Length - 1);
-                }
-                if (!Uri.IsWellFormedUriString(url, UriKind.Absolute))
-                {
-                    mailItem.LoadingPdf = false;
-                    mailItem.Error = $"PDF Url not valid: {url}";
-                    Debug.WriteLine($"url: {url}, len:{url.Length}");
-                }
-                else
-                {
-
-
-                    mailItem.PdfViewer = new WebView()
-                    {
-                        Source = url + "/view.pdf"
-                    };
-                    mailItem.PdfViewer.Navigated += MailItem_Navigated;
-                    mailItem.PdfViewer.Navigating += MailItem_Navigating;
-                    mailItem.ShowPdfViewer = true;
-                    var dif = (DateTime.Now - mailItem.DateRead.ToDateTime());
-#if DEBUG
-                    Log.Debug($"{dif.Days} days");
-#endif
-                    if (dif.TotalSeconds > 3)
-                    {
-                        Log.Debug("MailboxApi.SetTaskComplete @ {@mailtask}", sender);
-                        _ = MailboxApi.SetTaskComplete(mailItem.Id);
-
-                    }
-                    else
-                    {
-#if DEBUG
-                        Log.Debug($"Not setting as complete");
-#endif
-                    }
-                }
-            }
-        }
-
         private void MailItem_Navigating(object sender, WebNavigatingEventArgs e)
         {
 
@@ -154,16 +105,6 @@ namespace TorneVex.MobileApp.Views
                 {
                     mi.LoadingPdf = false;
                 }
-            }
-        }
-
-        async void OnTaskNameTapped(object sender, EventArgs args)
-        {
-
-            if (sender is Label label && label.BindingContext is MailTask mailTask)
-            {
-                await DisplayActionSheet(mailTask);
-                Log.Debug($"Tapped {mailTask.Name}");
             }
         }
 

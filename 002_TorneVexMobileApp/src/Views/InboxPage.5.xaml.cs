@@ -1,19 +1,14 @@
 using Acr.UserDialogs;
-using Ralnelia.Common.Enums;
-using Ralnelia.Common.Models;
-using TorneVex.MobileApp.Enums;
 using TorneVex.MobileApp.Models;
 using TorneVex.MobileApp.Services;
 using TorneVex.MobileApp.ViewModels;
-using TorneVex.TypesUser.Enums;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace TorneVex.MobileApp.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class InboxPage : ContentPage
+    public partial class InboxPage
     {
         /// <summary>
         /// Builds the row template for the mail task list; each row binds to a MailTask taken from

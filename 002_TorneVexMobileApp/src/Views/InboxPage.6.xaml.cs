@@ -1,89 +1,11 @@
-using System;
-
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 using TorneVex.Models.Api;
-using TorneVex.MobileApp.Services.Interfaces;
-using TorneVex.MobileApp.Services;
 using TorneVex.MobileApp.Utilities.Helpers;
-using Xamarin.Forms.Internals;
-using TorneVex.MobileApp.Utilities.Interfaces;
-using Plugin.FirebasePushNotification;
-using Xamarin.Essentials;
-using Xamarin.CommunityToolkit.UI.Views;
-using Xamarin.CommunityToolkit.Extensions;
-using Xamarin.CommunityToolkit.Helpers;
-using Xamarin.CommunityToolkit.ObjectModel;
-using static TorneVex.Models.Api.MailItemExtensions;
-using Xamarin.CommunityToolkit.Effects;
-using TorneVex.MobileApp.Models;
-using FontAwesome;
-using Rg.Plugins.Popup.Extensions;
-using TorneVex.MobileApp.Models.TemplateSelectors;
-using TorneVex.MobileApp.Components.Sheets.Requests;
-using TorneVex.MobileApp.Components.Sheets.Urgent;
 
 namespace TorneVex.MobileApp.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
-	public partial class InboxPage : ContentPage
+	public partial class InboxPage
 	{
-        public InboxPage ()
-		{
-			this.InitializeComponent ();
-
-            root.BindingContext = this;
-		}
-
-        private void Button_AddToShipment_Clicked(object sender, EventArgs e)
-        {
-            Utilities.Helpers.ToolTip.ShowTooltip($"Tooltip not even done yet.", Color.Orange.WithAlpha(0.7));
-        }
-
-        private void Button_Request_Clicked(object sender, EventArgs e)
-        {
-            var img = sender as Button;
-            // Reaches the MailItem through two parents: the button sits in buttonStack, and
-            // buttonStack sits in the card grid that inherits the item's binding context.
-            var senderMailItem = img.Parent.Parent.BindingContext as MailItem;
-            var shipmentId = senderMailItem.ShipmentId;
-
-            var btn = sender as Button;
-
-            // Matches the button by its label, so renaming "Request Action" in the template stops
-            // this branch from running.
-            if (btn.Text == "Request Action") {
-                Dispatcher.BeginInvokeOnMainThread(async () => {
-                    // The button stays disabled while the sheet is open, so repeated taps can't
-                    // open a second sheet; it is enabled again only after the await returns.
-                    btn.IsEnabled = false;
-
-                    await BottomSheets.ShowActionRequestOptions(source: this);
-
-                    btn.IsEnabled = true;
-                });
-            }
-
-
-        }
-
-        private void OnImageTapped(object sender, EventArgs e)
-        {
-            var img = sender as Image;
-            // Finds the nearest Grid ancestor instead of walking a fixed number of parents,
-            // because the image is wrapped in imageFrame before it reaches the card grid.
-            var senderMailItem = img.GetParentOfType<Grid>().BindingContext as MailItem;
-            var shipmentId = senderMailItem.ShipmentId;
-
-            MainThread.BeginInvokeOnMainThread(async () =>
-            {
-                // Shows the busy loader and then pops the top popup, so the loader is dismissed
-                // right after it appears.
-                await this.Navigation.ShowBusyLoaderAsync("Loading Package Details");
-                await this.Navigation.PopPopupAsync();
-            });
-        }
-
         /// <summary>
         /// Builds the view for one mail card per call, so every card gets its own image, labels and
         /// buttons with handlers attached. Bindings resolve against the MailItem the card is bound

@@ -23,16 +23,19 @@ namespace TorneVex.MobileApp.Views
 
         public InboxPage()
         {
-            // All subscriptions are registered before InitializeComponent and before viewModel is
-            // set. A message arriving in that window would reach a null viewModel.
-            MessagingCenter.Subscribe<ContentPage, FolderViewModel>(this, "goFolder", async (ContentPage sender, FolderViewModel folder) =>
-            {
-                InboxViewModel.CurrentFolder = folder.id;
-                InboxViewModel.CurrentFolderType = folder.FolderType;
-                Title = folder.Name;
+            InitializeComponent();
 
-                await viewModel.GetMail();
-            });
+            this.BindingContext = viewModel = new InboxViewModel();
+
+            // The mail card and the task rows are built in code (LoadDataTemplate and the task
+            // templates); the selector in the page's resources picks a row by the task's state.
+            var taskTemplates = (MailTaskDataTemplateSelector)Resources["MailTaskDataTemplateSelector"];
+            taskTemplates.RequestedTemplate = CreateCancelableTaskTemplate();
+            taskTemplates.AcceptedTemplate = CreateProcessingTaskTemplate();
+            taskTemplates.CompletedTemplate = new DataTemplate(CreateMailTaskView);
+            collectionViewMailItems.ItemTemplate = new DataTemplate(LoadDataTemplate);
+
+            MessagingCenter.Subscribe<ContentPage, FolderViewModel>(this, "goFolder", PageFolderUpdated);
             MessagingCenter.Subscribe<ContentPage, Guid>(this, "refreshItem", async (ContentPage sender, Guid mailId) =>
             {
                 var response = await ElveRo.MobileClient.GetMailItem(mailId);
@@ -57,67 +60,13 @@ namespace TorneVex.MobileApp.Views
                     }
                 }
             });
-
-            MessagingCenter.Subscribe<ContentPage, IEnumerable<UserApiMailItem>>(this, "refreshItems", async (ContentPage sender, IEnumerable<UserApiMailItem> mailItems) =>
-            {
-                foreach (UserApiMailItem m in mailItems)
-                {
-                    viewModel.RefreshItem(new MailItem(m));
-                }
-            });
-
-            MessagingCenter.Subscribe<ContentPage>(this, "rebindItems", async (ContentPage sender) =>
-             {
-                 // Both flags are taken from the current static shipment state before rebinding,
-                 // so the buttons match what is open.
-                 viewModel.ShipmentOpen = Shipping.OpenShipment != null ? true : false;
-                 viewModel.CheckShipmentOpen = Shipping.OpenCheckShipment != null ? true : false;
-                 viewModel.RebindCollectionView();
-             });
-            MessagingCenter.Subscribe<ContentPage>(this, "noShipment", async (ContentPage sender) =>
-            {
-                viewModel.ShipmentOpen = false;
-            });
-            MessagingCenter.Subscribe<ContentPage>(this, "shipmentDeleted", async (ContentPage sender) =>
-            {
-                // GetMail is not awaited, so the loop below runs over the items present before the
-                // reload.
-                viewModel.GetMail();
-                foreach (MailItem i in viewModel.Items)
-                {
-                    i.CanAddToShipment = false;
-                }
-
-                viewModel.ShipmentOpen = false;
-            });
-            MessagingCenter.Subscribe<ContentPage>(this, "checkShipmentDeleted", async (ContentPage sender) =>
-            {
-                viewModel.GetMail();
-            });
-            MessagingCenter.Subscribe<ContentPage, Guid>(this, "removeItemById", async (ContentPage sender, Guid mailId) =>
-            {
-                viewModel.RemoveItem(mailId);
-            });
-            MessagingCenter.Subscribe<Page>(this, "inboxTabTapped", async (Page sender) =>
-            {
-                // The first tap on the tab scrolls back to the top. A second tap, once already at
-                // the top, returns to the plain Inbox when another folder or folder type is
-                // showing.
-                if (ScrolledPosition > 0)
-                {
-                    collectionViewMailItems.ScrollTo(0);
-                }
-                else if (InboxViewModel.CurrentFolder != Guid.Empty || InboxViewModel.CurrentFolderType != FolderViewModel.FolderTypes.Inbox)
-                {
-                    // Sent to this page's own "goFolder" subscription. The new FolderViewModel
-                    // leaves id as Guid.Empty, so the Inbox is selected by folder type.
-                    MessagingCenter.Send<ContentPage, FolderViewModel>(this, "goFolder", new FolderViewModel() { Name = "Inbox", FolderType = FolderViewModel.FolderTypes.Inbox });
-                }
-            });
-
-            InitializeComponent();
-
-            this.BindingContext = viewModel = new InboxViewModel();
+            MessagingCenter.Subscribe<ContentPage, IEnumerable<UserApiMailItem>>(this, "refreshItems", PageMailDeleted);
+            MessagingCenter.Subscribe<ContentPage>(this, "rebindItems", Page_OpenShipment);
+            MessagingCenter.Subscribe<ContentPage>(this, "noShipment", Page_CloseShipment);
+            MessagingCenter.Subscribe<ContentPage>(this, "shipmentDeleted", Page_ProcessShipment);
+            MessagingCenter.Subscribe<ContentPage>(this, "checkShipmentDeleted", Page_ProcessShipmentFinishedNoProblem);
+            MessagingCenter.Subscribe<ContentPage, Guid>(this, "removeItemById", Page_MailDeleted);
+            MessagingCenter.Subscribe<Page>(this, "inboxTabTapped", NotificationNavigated);
 
             //send push token for this device
             try
@@ -175,7 +124,7 @@ namespace TorneVex.MobileApp.Views
                 viewModel.RefreshItem(mail);
 
                 //must also remove it from shipment if this is a Ship and it's in a shipment
-                if (task.Type == TaskNameId.Ship)
+                if (task.Type == TaskNameId.Forward)
 	            {
                     Services.Shipping.RemoveFromCurrentShipment(this, mail, false);
 	            }
@@ -256,23 +205,23 @@ namespace TorneVex.MobileApp.Views
             };
             if (AccountService.AccountInfo.Sharing.HasBox)
             {
-                config.Add("Box.com", async () => await ShareToIntegration(mail, IntegrationType.box));
+                config.Add("Box.com", async () => await ShareToIntegration(mail, IntegrationType.Box));
             }
             if (AccountService.AccountInfo.Sharing.HasDropbox)
             {
-                config.Add("Dropbox", async () => await ShareToIntegration(mail, IntegrationType.dropbox));
+                config.Add("Dropbox", async () => await ShareToIntegration(mail, IntegrationType.Dropbox));
             }
             if (AccountService.AccountInfo.Sharing.HasEvernote)
             {
-                config.Add("Evernote", async () => await ShareToIntegration(mail, IntegrationType.evernote));
+                config.Add("Evernote", async () => await ShareToIntegration(mail, IntegrationType.Evernote));
             }
             if (AccountService.AccountInfo.Sharing.HasGoogle)
             {
-                config.Add("Google", async () => await ShareToIntegration(mail, IntegrationType.google));
+                config.Add("Google", async () => await ShareToIntegration(mail, IntegrationType.GoogleDrive));
             }
             if (AccountService.AccountInfo.Sharing.HasOneDrive)
             {
-                config.Add("OneDrive", async () => await ShareToIntegration(mail, IntegrationType.onedrive));
+                config.Add("OneDrive", async () => await ShareToIntegration(mail, IntegrationType.OneDrive));
             }
             // One menu entry is added per recipient. Each lambda captures its own loop variable,
             // so each entry shares to its own address.

@@ -30,12 +30,12 @@ namespace TorneVex.MobileApp.Views
 
         async void Button_Files_Clicked(object sender, EventArgs e)
         {
-            _viewModel.SelectImage(isFromCamera: false);
+            _viewModel.SelectImage(camera: false);
         }
 
         void Button_Camera_Clicked(object sender, EventArgs e)
         {
-            _viewModel.SelectImage(isFromCamera: true);
+            _viewModel.SelectImage(camera: true);
         }
 
         void Button_Clear_Clicked(object sender, EventArgs e)

@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ElveRo = TorneVex.MobileApp.TorneVexMobileApp;
 
 namespace TorneVex.MobileApp.Views
 {

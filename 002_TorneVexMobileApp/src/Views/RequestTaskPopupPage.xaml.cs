@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using ElveRo;
-using ElveRo.Helpers;
 using TorneVex.MobileApp.ViewModels;
 using Rg.Plugins.Popup.Services;
 using TorneVex.Models.Api;
@@ -15,7 +14,6 @@ using Environment = System.Environment;
 using TorneVex.Types.Models.Requests;
 using TorneVex.Types.Models.Api;
 using System.Linq;
-using ElveRo.ElveRoClient;
 
 namespace TorneVex.MobileApp.Views
 {
@@ -125,8 +123,9 @@ namespace TorneVex.MobileApp.Views
                 aiRequesting.IsVisible = true;
             // This check comes before the Simple branch, so an oversized item asking for a scan
             // always gets the charge warning, even if that task is marked Simple. Declining sends
-            // nothing but still closes the popup below.
-            if (Mail.IsOversized && ((taskRequest.TaskId == TaskNameId.OpenAndScan) ||
+            // nothing but still closes the popup below. Rescan and Describe Contents count as
+            // Simple but ask for notes, so their branches come before it too.
+            if (Mail.IsOversized && ((taskRequest.TaskId == TaskNameId.OpenScan) ||
                 (taskRequest.TaskId == TaskNameId.ScanForContentsOnly)))
             {
                 if (await UserDialogs.Instance.ConfirmAsync(
@@ -134,15 +133,11 @@ namespace TorneVex.MobileApp.Views
                     "This is an oversized item and may contain a lot of pages"))
                     await RequestSimpleTask(taskRequest);
             }
-            else if (taskRequest.Simple)
-            {
-                await RequestSimpleTask(taskRequest);
-            }
             else if (taskRequest.TaskId == TaskNameId.Delete)
             {
                 await MobileClient.Delete(new MailRequest { MailId = taskRequest.IMail.ID });
             }
-            else if (taskRequest.TaskId == TaskNameId.UnDelete)
+            else if (taskRequest.TaskId == TaskNameId.Undelete)
             {
                 await MobileClient.Undelete(new MailRequest { MailId = taskRequest.IMail.ID });
             }
@@ -150,7 +145,7 @@ namespace TorneVex.MobileApp.Views
             {
                 await PromptAndRequestTaskWithNotes(taskRequest, "Request the contents of this package to be opened and described for a $5.00 fee. Please include any notes below.");
             }
-            else if (taskRequest.TaskId == TaskNameId.RequestRescan)
+            else if (taskRequest.TaskId == TaskNameId.Rescan)
             {
                 if (await UserDialogs.Instance.ConfirmAsync("Does this item contain a credit card that you want scanned?", "Credit card", "Yes", "No"))
                 {
@@ -165,6 +160,10 @@ namespace TorneVex.MobileApp.Views
                 {
                     await PromptAndRequestTaskWithNotes(taskRequest, "Please enter the reason why you want this item to be rescanned.");
                 }
+            }
+            else if (taskRequest.Simple)
+            {
+                await RequestSimpleTask(taskRequest);
             }
             else if (taskRequest.TaskId == TaskNameId.Forward)
             {
@@ -190,7 +189,7 @@ namespace TorneVex.MobileApp.Views
                 
              
             }
-            else if (taskRequest.TaskId == TaskNameId.DepositCheck)
+            else if (taskRequest.TaskId == TaskNameId.CheckDeposit)
             {
                 // A check deposit needs scanned images, so unopened mail only gets an explanation
                 // and no navigation.
@@ -205,12 +204,12 @@ namespace TorneVex.MobileApp.Views
                     await Shell.Current.GoToAsync(nameof(CheckImagesRequestPage));
                 }
             }
-            else if (taskRequest.TaskId == TaskNameId.PackageReturn)
+            else if (taskRequest.TaskId == TaskNameId.Return)
             {
                 PackageReturnPage.Mail = Mail;
                 await Shell.Current.GoToAsync(nameof(PackageReturnPage));
             }
-            else if(taskRequest.TaskId == TaskNameId.MoveToFolder)
+            else if(taskRequest.TaskId == TaskNameId.MoveMail)
             {
 
                 // These are static fields, so they must be set before GoToAsync. FoldersPage reads
@@ -223,7 +222,7 @@ namespace TorneVex.MobileApp.Views
             // through MessagingCenter. This message is sent whatever the server returned, because
             // the calls above do not check a response.
             if ((taskRequest.TaskId == TaskNameId.Delete) ||
-                taskRequest.TaskId == TaskNameId.UnDelete || taskRequest.TaskId == TaskNameId.PermenantlyDelete
+                taskRequest.TaskId == TaskNameId.Undelete || taskRequest.TaskId == TaskNameId.Delete
                 )
             {
                 MessagingCenter.Send((ContentPage)this, "removeItemById", taskRequest.IMail.ID);

@@ -94,12 +94,17 @@ namespace TorneVex.Models
         /// </summary>
         [Description("")]
         Oversized = 1 << 7,
+        /// <summary>
+        /// Set on an item deleted in error; it is not a status to show.
+        /// </summary>
+        [Description("")]
+        DeletedUserError = 1 << 8,
     }
 
     /// <summary>
     /// Members with no value set take the previous one plus one, so OpenScan through CheckDeposit
     /// run from 1 to 9, and Rescan, AutoOpenScan, FlexScan, Junk and MailInMail run on from 15 to
-    /// 20.
+    /// 20; ScanCheck, ExpandMailDemographics, ScanForContentsOnly and DescribeContents are 21 to 24.
     /// </summary>
     public enum TaskNameId
     {
@@ -176,6 +181,18 @@ namespace TorneVex.Models
         [Description("Mail-in-Mail")]
         [TaskType.Configuration("Scanned", 500)]
         MailInMail,
+        [Description("Scan Check")]
+        [TaskType.Configuration("Check Scanned", 998)]
+        ScanCheck,
+        [Description("Expand Mail Demographics")]
+        [TaskType.Configuration("", 0)]
+        ExpandMailDemographics,
+        [Description("Scan for Contents Only")]
+        [TaskType.Configuration("Scanned for Contents", 12)]
+        ScanForContentsOnly,
+        [Description("Describe Contents")]
+        [TaskType.Configuration("Contents Described", 13)]
+        DescribeContents,
     }
     public enum MultiFactorAuthenticationTypes
     {

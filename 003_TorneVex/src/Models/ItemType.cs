@@ -14,6 +14,10 @@ namespace TorneVex.Models
         USPSForm = 6,
         MailALetter = 7,
         MailACheckLetter = 8,
-        MailAPostCard = 9
+        MailAPostCard = 9,
+        /// <summary>
+        /// Asks for items newer than a given one, as when paging the inbox.
+        /// </summary>
+        New = 10
     }
 }

@@ -6,7 +6,7 @@ namespace TorneVex.Models
 {
     public class UserDepositAccountEditor : BankBranchEditor, TorneVex.MobileApp.ViewModels.IUserDepositAccount
     {
-        public System.Guid id { get; set; }
+        public override System.Guid id { get; set; }
 
         [DisplayName("Account Nickname")]
         [StringLength(50)]

@@ -169,7 +169,9 @@ namespace TorneVex.Types
         [CarrierTrackingFormat("http://wwwapps.ups.com/WebTracking/track?trackNums={0}&track.y=10")]
         UPS,
         [CarrierTrackingFormat("https://www.fedex.com/apps/fedextrack/?action=track&trackingnumber={0}&cntry_code=us&locale=en_US")]
-        FedEx
+        FedEx,
+        [CarrierTrackingFormat("https://www.dhl.com/us-en/home/tracking.html?tracking-id={0}")]
+        DHL
     }
 
     public enum InternationalContentsType

@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TorneVex;
 using TorneVex.Models;
 using TorneVex.Models.Api;
 using TorneVex.Types.Models.Api;
-using ElveRo.Views.Mailbox;
 using Xamarin.Forms;
-using TorneVex.Types.Models.Api.Account;
 
 namespace ElveRo.Services
 {

@@ -51,6 +51,13 @@ namespace TorneVex.Models.Api
         public ApiAlert Alert { get; set; }
     }
 
+    /// <summary>
+    /// An entry of a shipment's Items: a mail item or a deposited check.
+    /// </summary>
+    public interface IApiUserShipmentItem
+    {
+    }
+
     public class ApiUserShipmentMailItem : IApiUserShipmentItem
     {
         public decimal? Value { get; set; }

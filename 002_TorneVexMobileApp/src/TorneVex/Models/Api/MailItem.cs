@@ -89,7 +89,7 @@ namespace TorneVex.Models.Api
         [JsonIgnore]
         public bool IsOversized => Status.HasFlag(MailStatus.Oversized);
         [JsonIgnore]
-        public bool IsOpened => Status.HasFlag(MailStatus.Opened);
+        public bool IsOpened => Status.HasFlag(MailStatus.InternalsScanned);
         public bool deleted { get; set; }
         public bool HasDocument { get; set; }
 
@@ -155,7 +155,7 @@ namespace TorneVex.Models.Api
         /// <summary>
         /// Worked out on every read, so it follows the current open shipment.
         /// </summary>
-        bool _CanAddToShipment => MobileApp.Services.Shipping.OpenShipment != null && RequestableTasks.Any(m => m.TaskId == TaskNameId.TransferToShipmentFolder); 
+        bool _CanAddToShipment => MobileApp.Services.Shipping.OpenShipment != null && RequestableTasks.Any(m => m.TaskId == TaskNameId.Forward); 
         public bool CanAddToShipment { get => _CanAddToShipment;
             set
             {
@@ -164,6 +164,12 @@ namespace TorneVex.Models.Api
                 OnPropertyChanged("CanAddToShipment");
             }
         }
+
+        /// <summary>
+        /// Cleared when the item leaves the open shipment.
+        /// </summary>
+        public bool ShipmentSelected { get; set; }
+        public bool ShowPdfViewer { get; set; }
 
         bool _LoadingPdf { get; set; }
         public bool LoadingPdf

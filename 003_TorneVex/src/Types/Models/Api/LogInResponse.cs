@@ -44,5 +44,26 @@ namespace TorneVex.Types.Models.Api
         public bool USPSFormValid { get; set; } = false;
 
         public IEnumerable<string> Roles { get; set; }
+
+        /// <summary>
+        /// True once the user is logged in.
+        /// </summary>
+        public bool Success => State == LogInState.LoggedIn;
+
+        /// <summary>
+        /// The next sign-in step the server asks for, or null when there is none.
+        /// </summary>
+        public AuthStep auth { get; set; }
+
+        /// <summary>
+        /// method is "password" (send the password to url) or "mfa" (pick one of mfa_choices, each a
+        /// delivery method's name and id).
+        /// </summary>
+        public class AuthStep
+        {
+            public string method { get; set; }
+            public Dictionary<string, Guid> mfa_choices { get; set; }
+            public string url { get; set; }
+        }
     }
 }

@@ -4,10 +4,8 @@ using System.Linq;
 
 namespace TorneVex.Types.Models.Api
 {
-    /// <summary>
-    /// Groups the account info response types; being abstract, it is never built itself.
-    /// </summary>
-    public abstract class accountInfoResponses
+    // Groups the account info response types.
+    namespace accountInfoResponses
     {
         /// <summary>
         /// Backing class

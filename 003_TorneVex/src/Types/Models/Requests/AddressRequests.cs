@@ -2,7 +2,7 @@ using System;
 
 namespace TorneVex.Types.Models.Requests
 {
-    public class AddressRequests
+    namespace AddressRequests
     {
         /// <summary>
         /// Shape of an address edit; State and Country stay free text here, with no parsing or

@@ -5,7 +5,7 @@ namespace TorneVex.Types.Models.Requests
     /// <summary>
     /// Guid of the deposit account whose ownership is being checked.
     /// </summary>
-    public class CheckAccountOwnershipModel : Models.ICheckAccountOwnershipModel
+    public class CheckAccountOwnershipModel : ICheckAccountOwnershipModel
     {
         public Guid Id { get; set; }
     }
