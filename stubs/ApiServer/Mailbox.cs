@@ -511,7 +511,7 @@ namespace ApiServer
         public List<ApiAddressForwardingOption> ForwardingOptions(List<Guid> mailIds)
         {
             var items = mailIds.Count > 0 ? mailIds.Select(Find).ToList() : OpenShipment?.Items.Select(i => i.MailItem).ToList() ?? new List<UserApiMailItem>();
-            return Addresses.Select(a => Options(a, items, 0, Addresses)).ToList();
+            return Addresses.Select(a => Options(a, items, 0, Addresses)).Where(o => o.Carriers.Count > 0).ToList();
         }
 
         public ApiCheckDepositForwardingOptions CheckOptions()

@@ -4,6 +4,7 @@
 // renderer would) and pumps the main thread. Nothing is rendered: the pages live as an element tree.
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -25,7 +26,7 @@ namespace Phone
                     throw new InvalidOperationException("The phone runs already.");
                 main = Boot();
             }
-            main.Post(() => Launch(createApp));
+            main.Post(async () => await Launch(createApp));
             main.Loop();
         }
 
@@ -56,14 +57,19 @@ namespace Phone
             return thread;
         }
 
-        static Application Launch(Func<Application> createApp)
+        static async Task<Application> Launch(Func<Application> createApp)
         {
             var old = Application.Current;
             if (old != null)
             {
+                // A fresh launch: the old app's popups, pages and message subscriptions are gone.
+                while (PopupNavigation.Instance.PopupStack.Count > 0)
+                    await PopupNavigation.Instance.PopAsync(false);
                 old.PropertyChanging -= OnMainPageChanging;
                 old.PropertyChanged -= OnMainPageChanged;
                 Hide(old.MainPage);
+                typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static)
+                    .Invoke(null, null);
             }
             var app = createApp();
             Application.Current = app;

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Essentials' FileSystem (the package's portable build throws off a device): the app's
-// data and cache folders are kept under the user's profile, in a folder named after the app assembly.
+// data folder is kept under the user's profile, in a folder named after the app assembly.
 using System;
 using System.IO;
 
@@ -7,17 +7,16 @@ namespace Xamarin.Essentials
 {
     public static class FileSystem
     {
-        public static string AppDataDirectory => Folder("files");
-
-        public static string CacheDirectory => Folder("cache");
-
-        static string Folder(string name)
+        public static string AppDataDirectory
         {
-            var path = Path.Combine(
-                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create),
-                AppAssembly.Get()?.GetName().Name ?? "app", name);
-            Directory.CreateDirectory(path);
-            return path;
+            get
+            {
+                var path = Path.Combine(
+                    Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create),
+                    AppAssembly.Get()?.GetName().Name ?? "app", "files");
+                Directory.CreateDirectory(path);
+                return path;
+            }
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Essentials' Launcher (the package's portable build throws off a device): the phone
-// stand-in has no other apps, so the address or file that would open is printed on the console.
+// stand-in has no other apps, so the file that would open is printed on the console.
 using System;
 using System.Threading.Tasks;
 
@@ -7,30 +7,18 @@ namespace Xamarin.Essentials
 {
     public class OpenFileRequest
     {
-        public OpenFileRequest()
-        {
-        }
-
         public OpenFileRequest(string title, ReadOnlyFile file)
         {
             Title = title;
             File = file;
         }
 
-        public string Title { get; set; }
-        public ReadOnlyFile File { get; set; }
+        public string Title { get; }
+        public ReadOnlyFile File { get; }
     }
 
     public static class Launcher
     {
-        public static Task OpenAsync(string uri)
-        {
-            if (string.IsNullOrWhiteSpace(uri))
-                throw new ArgumentNullException(nameof(uri));
-            Console.WriteLine($"[Launcher] {uri}");
-            return Task.CompletedTask;
-        }
-
         public static Task OpenAsync(OpenFileRequest request)
         {
             if (request?.File == null)

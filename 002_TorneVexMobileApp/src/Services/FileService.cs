@@ -14,10 +14,14 @@ namespace TorneVex.MobileApp.Services
         {
             var folder = Path.Combine(FileSystem.AppDataDirectory, location);
             Directory.CreateDirectory(folder);
-            using (var file = File.Create(Path.Combine(folder, name)))
+            var path = Path.Combine(folder, name);
+            using (var file = File.Create(path))
             {
                 await file.WriteAsync(data, 0, data.Length);
             }
+            // A saved PDF is shown at once in the device's viewer.
+            if (mimeType == ".pdf")
+                await Launcher.OpenAsync(new OpenFileRequest(name, new ReadOnlyFile(path)));
         }
 
         /// <summary>

@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using TorneVex.Models.Api;
 using TorneVex.Models;
+using Xamarin.Forms;
 
 namespace TorneVex.MobileApp.Services
 {
@@ -13,5 +16,27 @@ namespace TorneVex.MobileApp.Services
         public static ApiUserMailShipment OpenShipment { get; set; }
         public static ApiUserCheckShipment OpenCheckShipment { get; set; }
         public static IEnumerable<UserDepositAccountEditor> CheckAccounts { get; set; }
+
+        /// <summary>
+        /// Drops the item from the open shipment and tells the inbox; when the last item leaves, the
+        /// shipment is gone (the service deletes it too). The service is told here only when asked.
+        /// </summary>
+        public static void RemoveFromCurrentShipment(ContentPage sender, MailItem mail, bool removeOnServer)
+        {
+            if (OpenShipment == null)
+                return;
+
+            if (removeOnServer)
+                _ = ElveRo.MobileClient.RemoveFromShipment(mail.ID, OpenShipment.Id);
+
+            OpenShipment.Items.RemoveAll(m => m.MailItem.ID == mail.ID);
+            MessagingCenter.Send<ContentPage, IEnumerable<Guid>>(sender, "removeItemsFromShipment", new[] { mail.ID });
+
+            if (!OpenShipment.Items.Any())
+            {
+                OpenShipment = null;
+                MessagingCenter.Send<ContentPage>(sender, "noShipment");
+            }
+        }
     }
 }

@@ -52,6 +52,7 @@ namespace TorneVex.MobileApp.Views
 
 				// Update the open shipment with the new item:
 				Shipping.OpenShipment.Items.Add(response.Content);
+				Acr.UserDialogs.UserDialogs.Instance.Toast("Added to shipment.");
 
 				// Close this popup
 				await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();

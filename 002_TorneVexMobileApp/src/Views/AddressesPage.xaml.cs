@@ -63,6 +63,10 @@ namespace TorneVex.MobileApp.Views
         async void SelectableItemsView_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var selectedAddress = e.CurrentSelection.FirstOrDefault() as AddressViewModel;
+            // Cleared, so the same address can be opened again from the list.
+            if (selectedAddress == null)
+                return;
+            ((CollectionView)sender).SelectedItem = null;
 
             if (viewModel.Mode == AddressesViewModel.Modes.Selecting)
             {
@@ -70,7 +74,7 @@ namespace TorneVex.MobileApp.Views
 
                 // The id goes back twice: by message and as a query parameter on the page ".."
                 // returns to.
-                await Shell.Current.GoToAsync($"..?{nameof(EditShipmentPage.SelectedAddressId)}={selectedAddress.id}");
+                await Shell.Current.GoToAsync($"..?{nameof(ForwardingRequestPage.SelectedAddressId)}={selectedAddress.id}");
             }
             else if (viewModel.Mode == AddressesViewModel.Modes.Management)
             {

@@ -119,6 +119,13 @@ namespace TorneVex.MobileApp.Views
         {
             viewModel.IsBusy = true;
 
+            // The chosen carrier option gives the delivery estimate shown once the shipment is
+            // submitted.
+            var shipment = viewModel.OpenShipment;
+            var options = await MobileClient.GetForwardingOptions(Shipping.OpenShipment.Items.Select(m => m.MailItem.ID).ToArray(), shipment.Id);
+            var option = options.Content?.FirstOrDefault(m => m.id == shipment.Address.id)?.Carriers
+                .SelectMany(m => m.Options.Select(i => new CarrierOptionViewModel(m, i))).FirstOrDefault(m => m.id == shipment.CarrierOptionId);
+
             // Local state is cleared only on success; on failure the shipment stays open and the
             // error is shown.
             var response = await MobileClient.SubmitShipment(Shipping.OpenShipment.Id);
@@ -132,6 +139,12 @@ namespace TorneVex.MobileApp.Views
                 Vibration.Vibrate(100);
 
                 MessagingCenter.Send<ContentPage>(this, "rebindItems");
+
+                if (option != null)
+                {
+                    ShipmentSubmittedPage.viewModel = new ShipmentSubmittedViewModel(shipment, option);
+                    await Shell.Current.GoToAsync(nameof(ShipmentSubmittedPage));
+                }
             }
             else
             {

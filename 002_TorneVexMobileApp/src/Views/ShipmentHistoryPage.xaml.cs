@@ -17,6 +17,13 @@ namespace TorneVex.MobileApp.Views
             InitializeComponent();
         }
 
+        protected override void OnAppearing()
+        {
+            // Reloaded each time, as shipments are submitted and unsubmitted on other pages.
+            viewModel.GetHistory();
+            base.OnAppearing();
+        }
+
         async void OnShipmentTapped(object sender, System.EventArgs e)
         {
             // The tap arrives on the outer Frame, whose BindingContext is the tapped shipment; it
