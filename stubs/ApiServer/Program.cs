@@ -138,9 +138,9 @@ namespace ApiServer
             Post<AddressDeleteRequest>(app, "address/delete", (b, r) => b.DeleteAddress(r.id));
             Get(app, "address/options", (b, q) => Mailbox.AddressOptions());
             Get(app, "accountInfo", (b, q) => b.GetAll());
-            Post<NotificationOptionsViewModel>(app, "accountInfo/settings", (b, r) => b.SaveSettings(r));
-            Post<DeviceAddRequest>(app, "device/add", (b, r) => b.Devices.Add(r?.DeviceToken ?? throw Mailbox.Bad("No device token was sent.")) || true);
-            Post<DeviceRemoveRequest>(app, "device/remove", (b, r) => b.Devices.Remove(r?.DeviceToken ?? ""));
+            Post<NotificationOptionsViewModel>(app, "accountInfo/settings", (b, r) => { b.SaveSettings(r); return Empty; });
+            Post<DeviceAddRequest>(app, "device/add", (b, r) => { b.Devices.Add(r.DeviceToken ?? throw Mailbox.Bad("No device token was sent.")); return Empty; });
+            Post<DeviceRemoveRequest>(app, "device/remove", (b, r) => { b.Devices.Remove(r.DeviceToken ?? ""); return Empty; });
         }
 
         static void MapShipments(WebApplication app)
@@ -208,6 +208,9 @@ namespace ApiServer
                 await Run(context, box => handler(box, request));
             });
 
+        // The answer of calls whose reply the app ignores: 200 with no body.
+        static readonly object Empty = new object();
+
         // Runs one call on the signed-in account's mailbox; a refusal becomes its error answer.
         static Task Run(HttpContext context, Func<Mailbox, object> handler)
         {
@@ -225,6 +228,8 @@ namespace ApiServer
                     return Write(context, e.Status, new { e.Message, e.ModelState });
                 }
             }
+            if (result == Empty)
+                return Task.CompletedTask;
             return Write(context, 200, result);
         }
 

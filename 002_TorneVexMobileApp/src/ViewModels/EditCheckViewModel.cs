@@ -27,6 +27,10 @@ namespace TorneVex.MobileApp.ViewModels
         public UserDepositAccountEditor Account { get; set; }
 
         UserDepositAccountEditor _SelectedAccount { get; set; }
+        /// <summary>
+        /// A picker clears its choice when its list arrives after it; the account is kept and shown
+        /// again.
+        /// </summary>
         [JsonIgnore]
         public UserDepositAccountEditor SelectedAccount
         {
@@ -36,8 +40,11 @@ namespace TorneVex.MobileApp.ViewModels
             }
             set
             {
-                _SelectedAccount = value;
-                UserDepositAccount = value?.id ?? Guid.Empty;
+                if (value != null)
+                {
+                    _SelectedAccount = value;
+                    UserDepositAccount = value.id;
+                }
                 OnPropertyChanged(nameof(SelectedAccount));
             }
         }

@@ -46,7 +46,9 @@ namespace TorneVex.MobileApp.Views
 
         async void Page_CloseShipment(ContentPage sender)
         {
+            // The cards' "Add to Shipment" buttons go with the shipment.
             viewModel.ShipmentOpen = false;
+            viewModel.RebindCollectionView();
         }
 
         async void Page_ProcessShipment(ContentPage sender)
