@@ -68,6 +68,8 @@ namespace Phone
                 old.PropertyChanging -= OnMainPageChanging;
                 old.PropertyChanged -= OnMainPageChanged;
                 Hide(old.MainPage);
+                old.PageAppearing -= OnPageAppearing;
+                old.PageDisappearing -= OnPageDisappearing;
                 typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static)
                     .Invoke(null, null);
             }
@@ -75,6 +77,8 @@ namespace Phone
             Application.Current = app;
             app.PropertyChanging += OnMainPageChanging;
             app.PropertyChanged += OnMainPageChanged;
+            app.PageAppearing += OnPageAppearing;
+            app.PageDisappearing += OnPageDisappearing;
             app.SendStart();
             Show(app.MainPage);
             return app;
@@ -107,6 +111,38 @@ namespace Phone
             if (page is Shell shell)
                 shell.PropertyChanged -= OnShellStateChanged;
             page?.SendDisappearing();
+        }
+
+        // As the TabbedPage's renderer does while the TabbedPage is shown, the inner page the user leaves disappears
+        // and the one tapped appears (the TabbedPage passes its own appearing on to its current page).
+        static void OnPageAppearing(object sender, Page page)
+        {
+            if (page is TabbedPage tabs)
+            {
+                tabs.PropertyChanging += OnInnerTabChanging;
+                tabs.PropertyChanged += OnInnerTabChanged;
+            }
+        }
+
+        static void OnPageDisappearing(object sender, Page page)
+        {
+            if (page is TabbedPage tabs)
+            {
+                tabs.PropertyChanging -= OnInnerTabChanging;
+                tabs.PropertyChanged -= OnInnerTabChanged;
+            }
+        }
+
+        static void OnInnerTabChanging(object sender, PropertyChangingEventArgs e)
+        {
+            if (e.PropertyName == nameof(TabbedPage.CurrentPage))
+                ((TabbedPage)sender).CurrentPage?.SendDisappearing();
+        }
+
+        static void OnInnerTabChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(TabbedPage.CurrentPage))
+                ((TabbedPage)sender).CurrentPage?.SendAppearing();
         }
 
         // As Shell's renderer does, the content of the item Shell now shows is made when it is first shown

@@ -161,6 +161,13 @@ namespace TorneVex.Tests
             return true;
         });
 
+        /// <summary>Taps the inner tab (of the tabbed page shown) with the given title.</summary>
+        public async Task TapInnerTab(string title)
+        {
+            var tabs = await WaitForPage<TabbedPage>();
+            await OnMain(() => tabs.CurrentPage = tabs.Children.First(c => c.Title == title));
+        }
+
         /// <summary>Opens the flyout and taps the item with the given text or title.</summary>
         public Task TapFlyout(string text) => OnMain(() =>
         {

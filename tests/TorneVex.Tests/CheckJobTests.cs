@@ -58,8 +58,8 @@ namespace TorneVex.Tests
         static async Task ShowChecks(AppHarness app, string tab)
         {
             await app.TapTab("Checks");
-            var tabs = await app.WaitForPage<ChecksPage>();
-            await app.OnMain(() => { tabs.CurrentPage = tabs.Children.Single(c => c.Title == tab); tabs.CurrentPage.SendAppearing(); return true; });
+            await app.WaitForPage<ChecksPage>();
+            await app.TapInnerTab(tab);
         }
 
         static async Task<AppHarness> ShowOpenDeposit()

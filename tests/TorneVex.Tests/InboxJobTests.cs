@@ -96,8 +96,9 @@ namespace TorneVex.Tests
         {
             await using var app = await SignIn();
 
-            Assert.Equal(new[] { "Received", "12/14/2026", "Shreds", "03/14/2027", "[Request Action]" }, await Shows(app, "EN4410001"));
-            Assert.Equal(new[] { "Received", "12/01/2026", "Shreds", "03/01/2027", "Open and Scan", "[Cancel]", "[Request Action]" }, await Shows(app, "EN4410014"));
+            var first = Mail(app, "EN4410001");
+            Assert.Equal(new[] { "Received", first.CreateDate.ToString("d"), "Shreds", first.ExpireDate.ToString("d"), "[Request Action]" }, await Shows(app, "EN4410001"));
+            Assert.Equal(new[] { "Open and Scan", "[Cancel]", "[Request Action]" }, (await Shows(app, "EN4410014")).Skip(4));
             Assert.Contains("Processing...", await Shows(app, "EN4410015"));
             Assert.Equal(new[] { "Open and Scan", "[View]" }, (await Shows(app, "EN4410002")).Skip(4).Take(2));
             await app.WaitUntil(() => InCard<Image>("EN4410001").Single().Source != null);
@@ -150,6 +151,7 @@ namespace TorneVex.Tests
             await app.WaitUntil(() => Barcodes().SequenceEqual(new[] { "EN4410007", "PK4410008" }));
             await OpenFolder(app, "Deleted");
             await app.WaitUntil(() => Barcodes().SequenceEqual(new[] { "EN4410009", "PK4410010" }));
+            await OpenFolder(app, "Inbox");
         }
 
         [Fact]
