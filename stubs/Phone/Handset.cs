@@ -177,8 +177,6 @@ namespace Phone
             }
         }
 
-        public static Task InvokeAsync(Action action) => InvokeAsync(() => { action(); return true; });
-
         public static Task<T> InvokeAsync<T>(Func<T> function) => InvokeAsync(() => Task.FromResult(function()));
 
         public static Task InvokeAsync(Func<Task> function) => InvokeAsync(async () => { await function(); return true; });
@@ -216,9 +214,6 @@ namespace Phone
                 await Task.Delay(20);
             }
         }
-
-        // Ends the main thread's loop (Run returns).
-        public static void Stop() => Main.Quit();
 
         static MainThread Main => main ?? throw new InvalidOperationException("The phone has not started.");
     }

@@ -1,6 +1,6 @@
-// Stand-in for Rg.Plugins.Popup's PopupNavigation and its INavigation extensions (the package is not served
-// by any registry here): keeps the stack of shown popups. Push puts the page over the app's main page and
-// raises its appearing; pop raises the top page's disappearing and takes it off the stack.
+// Stand-in for Rg.Plugins.Popup's PopupNavigation (the package is not served by any registry here): keeps
+// the stack of shown popups. Push puts the page over the app's main page and raises its appearing; pop
+// raises the top page's disappearing and takes it off the stack.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -53,13 +53,8 @@ namespace Rg.Plugins.Popup.Services
     }
 }
 
+// The app imports this namespace without using any of its members; it exists only through a type in it.
 namespace Rg.Plugins.Popup.Extensions
 {
-    public static class NavigationExtensions
-    {
-        public static Task PopPopupAsync(this INavigation sender, bool animate = true)
-        {
-            return PopupNavigation.Instance.PopAsync(animate);
-        }
-    }
+    class NamespaceHolder { }
 }

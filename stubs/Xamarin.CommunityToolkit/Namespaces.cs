@@ -6,7 +6,7 @@ namespace Xamarin.CommunityToolkit.UI.Views
     class NamespaceHolder { }
 }
 
-namespace Xamarin.CommunityToolkit.Helpers
+namespace Xamarin.CommunityToolkit.Extensions
 {
     class NamespaceHolder { }
 }

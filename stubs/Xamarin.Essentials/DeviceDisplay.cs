@@ -1,22 +1,20 @@
 // Stand-in for Xamarin.Essentials' DeviceDisplay (the package's portable build throws off a device): the
-// phone stand-in's screen, a portrait display of 1080 x 1920 pixels.
+// phone stand-in's screen, a portrait display 1920 pixels high.
 namespace Xamarin.Essentials
 {
     public readonly struct DisplayInfo
     {
-        public DisplayInfo(double width, double height)
+        public DisplayInfo(double height)
         {
-            Width = width;
             Height = height;
         }
 
         // In physical pixels.
-        public double Width { get; }
         public double Height { get; }
     }
 
     public static class DeviceDisplay
     {
-        public static DisplayInfo MainDisplayInfo { get; } = new DisplayInfo(1080, 1920);
+        public static DisplayInfo MainDisplayInfo { get; } = new DisplayInfo(1920);
     }
 }

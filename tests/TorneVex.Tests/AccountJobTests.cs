@@ -13,25 +13,11 @@ namespace TorneVex.Tests
     [Collection(AppHarness.Collection)]
     public class AccountJobTests
     {
-        static async Task<AppHarness> SignedIn(bool keepLoggedIn = false, string[] accountFlags = null)
-        {
-            var app = await AppHarness.StartAsync();
-            if (accountFlags != null)
-                Box(app).AccountTypeInfo.Flags = accountFlags;
-            await app.WaitForPage<LoginPage>();
-            await app.Type("Email", AppHarness.User);
-            await app.Type("Password", AppHarness.Password);
-            if (keepLoggedIn)
-                await app.Tap(await app.Find<CheckBox>());
-            await app.Tap("Login");
-            await app.WaitForPage<InboxPage>();
-            return app;
-        }
+        static Task<AppHarness> SignedIn(bool keepLoggedIn = false, string[] accountFlags = null) =>
+            AppHarness.SignInAsync(accountFlags == null ? null : box => box.AccountTypeInfo.Flags = accountFlags, keepLoggedIn);
 
         static Task WaitForLabel(AppHarness app, string name, string text) =>
             app.WaitUntil(() => AppHarness.Shown<Label>(name).SingleOrDefault()?.Text == text);
-
-        static ApiServer.Mailbox Box(AppHarness app) => app.Store.Accounts.Single(a => a.User == AppHarness.User).Box;
 
         [Fact]
         public async Task AccountTab_ShowsTheAccount_ItsUsageWithRollover_AddressesAndVersion()
@@ -93,8 +79,8 @@ namespace TorneVex.Tests
 
             await app.Tap((await app.FindAll<CheckBox>())[0]);
 
-            await app.WaitUntil(() => Box(app).NotificationSettings.PushNewMail == false);
-            Assert.True(Box(app).NotificationSettings.PushTaskComplete);
+            await app.WaitUntil(() => app.Box.NotificationSettings.PushNewMail == false);
+            Assert.True(app.Box.NotificationSettings.PushTaskComplete);
             await app.Back();
             await app.WaitForPage<AccountPage>();
             await app.Tap("Settings");
@@ -108,7 +94,7 @@ namespace TorneVex.Tests
         {
             await using var app = await SignedIn(keepLoggedIn: true);
             var token = CrossFirebasePushNotification.Current.Token;
-            await app.WaitUntil(() => Box(app).Devices.Contains(token));
+            await app.WaitUntil(() => app.Box.Devices.Contains(token));
             await app.TapTab("Account");
             await app.WaitForPage<AccountPage>();
 
@@ -116,7 +102,7 @@ namespace TorneVex.Tests
             await app.Tap("Logout");
             await app.WaitForOutput("[Confirm] Log out: Are you sure you want to log out?");
             Assert.True(await app.OnMain(() => Phone.Handset.CurrentPage is AccountPage));
-            Assert.Contains(token, Box(app).Devices);
+            Assert.Contains(token, app.Box.Devices);
             Assert.True((await MobileClient.GetAccountInfo()).OK);
 
             app.Answer("y");
@@ -124,7 +110,7 @@ namespace TorneVex.Tests
 
             await app.WaitForPage<LoginPage>();
             await app.WaitForOutput("[Toast] Logged out.");
-            Assert.DoesNotContain(token, Box(app).Devices);
+            Assert.DoesNotContain(token, app.Box.Devices);
             Assert.False((await new MobileApp.Util.Credentials().CheckForSavedCredentials()).Exists);
             Assert.Equal(HttpStatusCode.Unauthorized, (await MobileClient.GetAccountInfo()).Status);
         }
@@ -134,13 +120,13 @@ namespace TorneVex.Tests
         {
             await using var app = await SignedIn();
             var token = CrossFirebasePushNotification.Current.Token;
-            await app.WaitUntil(() => Box(app).Devices.Contains(token));
+            await app.WaitUntil(() => app.Box.Devices.Contains(token));
 
             app.Answer("y");
             await app.TapFlyout("Logout");
 
             await app.WaitForPage<LoginPage>();
-            Assert.DoesNotContain(token, Box(app).Devices);
+            Assert.DoesNotContain(token, app.Box.Devices);
             Assert.Equal(HttpStatusCode.Unauthorized, (await MobileClient.GetAccountInfo()).Status);
         }
 
@@ -151,7 +137,7 @@ namespace TorneVex.Tests
             var token = CrossFirebasePushNotification.Current.Token;
 
             Assert.False(string.IsNullOrEmpty(token));
-            await app.WaitUntil(() => Box(app).Devices.SequenceEqual(new[] { token }));
+            await app.WaitUntil(() => app.Box.Devices.SequenceEqual(new[] { token }));
         }
     }
 }

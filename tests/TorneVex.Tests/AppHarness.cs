@@ -43,6 +43,9 @@ namespace TorneVex.Tests
         public WebApplication Server { get; private set; }
         public ApiServer.Store Store => (ApiServer.Store)Server.Services.GetService(typeof(ApiServer.Store));
 
+        /// <summary>The mailbox of the password account (User).</summary>
+        public ApiServer.Mailbox Box => Store.Accounts.Single(a => a.User == User).Box;
+
         /// <summary>What the app and the server printed (dialogs, toasts, the second factor's code).</summary>
         public string Output => transcript.ToString();
 
@@ -61,6 +64,24 @@ namespace TorneVex.Tests
             harness.Server = await ApiServer.Program.Start(url);
             await harness.RestartAppAsync();
             return harness;
+        }
+
+        /// <summary>
+        /// Starts the app, lets setUp change the password account's mailbox, signs in as that account on LoginPage
+        /// (ticking "keep me logged in" when asked) and waits for the inbox.
+        /// </summary>
+        public static async Task<AppHarness> SignInAsync(Action<ApiServer.Mailbox> setUp = null, bool keepLoggedIn = false)
+        {
+            var app = await StartAsync();
+            setUp?.Invoke(app.Box);
+            await app.WaitForPage<TorneVex.MobileApp.Views.LoginPage>();
+            await app.Type("Email", User);
+            await app.Type("Password", Password);
+            if (keepLoggedIn)
+                await app.Tap(await app.Find<CheckBox>());
+            await app.Tap("Login");
+            await app.WaitForPage<TorneVex.MobileApp.Views.InboxPage>();
+            return app;
         }
 
         /// <summary>Starts the app anew on the same data, as when the user opens it again.</summary>

@@ -21,21 +21,6 @@ namespace TorneVex.Tests
         static readonly Guid Image06 = Guid.Parse("b0000000-0000-0000-0000-000000000006");
         static readonly Guid Image09 = Guid.Parse("b0000000-0000-0000-0000-000000000009");
 
-        static ApiServer.Mailbox Box(AppHarness app) => app.Store.Accounts.Single(a => a.User == AppHarness.User).Box;
-
-        // Starts the app, lets the server's mailbox be set up, and signs in.
-        static async Task<AppHarness> SignIn(Action<ApiServer.Mailbox> setUp = null)
-        {
-            var app = await AppHarness.StartAsync();
-            setUp?.Invoke(Box(app));
-            await app.WaitForPage<LoginPage>();
-            await app.Type("Email", AppHarness.User);
-            await app.Type("Password", AppHarness.Password);
-            await app.Tap("Login");
-            await app.WaitForPage<InboxPage>();
-            return app;
-        }
-
         // A check shipment to the first bank, its checks to the account "Checking": open with the checks
         // 1001 ($50, image 06) and 1002 ($75, image 09), or submitted with the first.
         static ApiUserCheckShipment Deposit(ApiServer.Mailbox box, bool open)
@@ -64,7 +49,7 @@ namespace TorneVex.Tests
 
         static async Task<AppHarness> ShowOpenDeposit()
         {
-            var app = await SignIn(box => Deposit(box, true));
+            var app = await AppHarness.SignInAsync(box => Deposit(box, true));
             await ShowChecks(app, "Current Shipment");
             await app.WaitUntil(() => AppHarness.Shown<CheckEditorControl>().Count() == 2);
             return app;
@@ -118,18 +103,18 @@ namespace TorneVex.Tests
         [Fact]
         public async Task MarkingCheckImagesSavesThemAndOpensTheDepositForm()
         {
-            await using var app = await SignIn();
+            await using var app = await AppHarness.SignInAsync();
             await MarkChecks(app, Mail03);
 
             await app.WaitForPage<CheckDepositRequestPage>();
-            Assert.All(Box(app).Mail.Single(m => m.ID == Mail03).MailImages.Skip(1), i => Assert.True(i.isCheck));
+            Assert.All(app.Box.Mail.Single(m => m.ID == Mail03).MailImages.Skip(1), i => Assert.True(i.isCheck));
             Assert.Equal(2, (await app.FindAll<CheckEditorControl>()).Count);
         }
 
         [Fact]
         public async Task DepositNowSendsTheChecksToTheChosenBankByTheChosenCarrier()
         {
-            await using var app = await SignIn();
+            await using var app = await AppHarness.SignInAsync();
             await MarkChecks(app, Mail03);
             var page = await app.WaitForPage<CheckDepositRequestPage>();
             var details = await app.OnMain(() => ((CheckDepositRequestViewModel)page.BindingContext).ForwardingDetails);
@@ -155,7 +140,7 @@ namespace TorneVex.Tests
 
             await app.WaitForOutput("Your check deposit has been submitted!");
             await app.WaitForPage<InboxPage>();
-            var deposit = Box(app).CheckShipments.Single(s => s.Id != 1000);
+            var deposit = app.Box.CheckShipments.Single(s => s.Id != 1000);
             Assert.NotNull(deposit.Submitted);
             Assert.Equal(bank.id, deposit.Address.id);
             Assert.Equal(option.id, deposit.CarrierOptionId);
@@ -166,7 +151,7 @@ namespace TorneVex.Tests
         [Fact]
         public async Task AddingMoreChecksOpensACheckShipmentThatTheInboxBannerLeadsTo()
         {
-            await using var app = await SignIn();
+            await using var app = await AppHarness.SignInAsync();
             await MarkChecks(app, Mail03);
             var page = await app.WaitForPage<CheckDepositRequestPage>();
             var bank = await app.OnMain(() => ((CheckDepositRequestViewModel)page.BindingContext).ForwardingDetails.SelectedAddress.id);
@@ -176,7 +161,7 @@ namespace TorneVex.Tests
             await app.WaitForOutput("You have opened a check shipment");
             await app.WaitForPage<InboxPage>();
             await app.WaitForText("You have an outstanding check deposit.");
-            var open = Box(app).OpenCheckShipment;
+            var open = app.Box.OpenCheckShipment;
             Assert.Null(open.Submitted);
             Assert.Equal(bank, open.Address.id);
             Assert.Equal(new[] { 4711, 4712 }, open.Items.Select(c => c.CheckNumber));
@@ -189,21 +174,21 @@ namespace TorneVex.Tests
         [Fact]
         public async Task ChecksOfAnotherItemAreAddedToTheOpenCheckShipment()
         {
-            await using var app = await SignIn(box => Deposit(box, true));
+            await using var app = await AppHarness.SignInAsync(box => Deposit(box, true));
             await MarkChecks(app, Mail02);
             await app.WaitForPage<AddToCheckShipmentPage>();
             await FillChecks(app, ("2001", "10", "Checking"), ("2002", "20", "Checking"));
             await app.Tap("Add to shipment");
 
             await app.WaitForPage<InboxPage>();
-            Assert.Equal(new[] { 1001, 1002, 2001, 2002 }, Box(app).OpenCheckShipment.Items.Select(c => c.CheckNumber));
+            Assert.Equal(new[] { 1001, 1002, 2001, 2002 }, app.Box.OpenCheckShipment.Items.Select(c => c.CheckNumber));
         }
 
         [Fact]
         public async Task TheChecksTabShowsTheOpenCheckShipment()
         {
             await using var app = await ShowOpenDeposit();
-            var open = Box(app).OpenCheckShipment;
+            var open = app.Box.OpenCheckShipment;
 
             var texts = await app.Texts();
             Assert.Contains(open.CarrierOption, texts);
@@ -231,7 +216,7 @@ namespace TorneVex.Tests
             await app.Tap("Update Checks");
 
             await app.Find<Button>("Submit Shipment");
-            var check = Box(app).OpenCheckShipment.Items.Last();
+            var check = app.Box.OpenCheckShipment.Items.Last();
             Assert.Equal((80m, "Savings"), (check.CheckValue, check.Account.Nickname));
         }
 
@@ -242,14 +227,14 @@ namespace TorneVex.Tests
             await app.Tap((await app.FindAll<SwipeItem>("Delete")).Last());
 
             await app.WaitUntil(() => AppHarness.Shown<CheckEditorControl>().Count() == 1);
-            Assert.Equal(new[] { 1001 }, Box(app).OpenCheckShipment.Items.Select(c => c.CheckNumber));
+            Assert.Equal(new[] { 1001 }, app.Box.OpenCheckShipment.Items.Select(c => c.CheckNumber));
         }
 
         [Fact]
         public async Task TheShipmentsBankAndCarrierAreChangedOnEditShipmentPage()
         {
             await using var app = await ShowOpenDeposit();
-            await app.Tap(Box(app).OpenCheckShipment.CarrierOption);
+            await app.Tap(app.Box.OpenCheckShipment.CarrierOption);
             var page = await app.WaitForPage<EditShipmentPage>();
             var bank = await app.OnMain(() => page._viewModel.Addresses.First(a => a.id != page._viewModel.SelectedAddress.id));
             await app.Tap(await app.OnMain(() => page._viewModel.SelectedAddress.Address));
@@ -261,7 +246,7 @@ namespace TorneVex.Tests
 
             await app.WaitForOutput("Shipment details updated.");
             await app.WaitForPage<ChecksPage>();
-            var open = Box(app).OpenCheckShipment;
+            var open = app.Box.OpenCheckShipment;
             Assert.Equal((bank.id, option.id), (open.Address.id, open.CarrierOptionId));
         }
 
@@ -269,12 +254,12 @@ namespace TorneVex.Tests
         public async Task SubmittingTheOpenShipmentClosesIt()
         {
             await using var app = await ShowOpenDeposit();
-            var id = Box(app).OpenCheckShipment.Id;
+            var id = app.Box.OpenCheckShipment.Id;
             await app.Tap("Submit Shipment");
 
             await app.WaitForOutput("Shipment submitted.");
             await app.WaitForText("You do not currently have an open shipment.");
-            Assert.NotNull(Box(app).CheckShipments.Single(s => s.Id == id).Submitted);
+            Assert.NotNull(app.Box.CheckShipments.Single(s => s.Id == id).Submitted);
         }
 
         [Fact]
@@ -285,13 +270,13 @@ namespace TorneVex.Tests
 
             await app.WaitForOutput("Shipment deleted.");
             await app.WaitForText("You do not currently have an open shipment.");
-            Assert.Null(Box(app).OpenCheckShipment);
+            Assert.Null(app.Box.OpenCheckShipment);
         }
 
         [Fact]
         public async Task AnAccountIsAddedWithItsState()
         {
-            await using var app = await SignIn();
+            await using var app = await AppHarness.SignInAsync();
             await ShowChecks(app, "Accounts");
             await app.WaitForText("Second Example Credit Union");
             await app.Tap("Create account");
@@ -308,14 +293,14 @@ namespace TorneVex.Tests
             await app.WaitForOutput("Deposit account added");
             await app.WaitForPage<ChecksPage>();
             await app.WaitForText("Travel");
-            var added = Box(app).DepositAccounts.Single(a => a.Nickname == "Travel");
+            var added = app.Box.DepositAccounts.Single(a => a.Nickname == "Travel");
             Assert.Equal(("Third Bank", "071000013", "IL"), (added.BankName, added.Routing, added.State));
         }
 
         [Fact]
         public async Task AnAccountIsEdited()
         {
-            await using var app = await SignIn();
+            await using var app = await AppHarness.SignInAsync();
             await ShowChecks(app, "Accounts");
             await app.Tap(await app.Find<Label>("Savings"));
             await app.WaitForPage<EditCheckAccountPage>();
@@ -325,14 +310,14 @@ namespace TorneVex.Tests
             await app.WaitForOutput("Deposit account updated");
             await app.WaitForPage<ChecksPage>();
             await app.WaitForText("Rainy day");
-            var edited = Box(app).DepositAccounts.Single(a => a.id == Guid.Parse("de000000-0000-0000-0000-000000000002"));
+            var edited = app.Box.DepositAccounts.Single(a => a.id == Guid.Parse("de000000-0000-0000-0000-000000000002"));
             Assert.Equal(("Rainy day", "IL", "021000021"), (edited.Nickname, edited.State, edited.Routing));
         }
 
         [Fact]
         public async Task AnAccountIsDeletedAfterConfirmation()
         {
-            await using var app = await SignIn();
+            await using var app = await AppHarness.SignInAsync();
             await ShowChecks(app, "Accounts");
             await app.WaitForText("Savings");
             app.Answer("ok");
@@ -340,13 +325,13 @@ namespace TorneVex.Tests
 
             await app.WaitForOutput("Savings deleted");
             await app.WaitUntil(() => !AppHarness.Shown<Label>("Savings").Any());
-            Assert.Equal(new[] { "Checking" }, Box(app).DepositAccounts.Select(a => a.Nickname));
+            Assert.Equal(new[] { "Checking" }, app.Box.DepositAccounts.Select(a => a.Nickname));
         }
 
         [Fact]
         public async Task AFailedAccountSaveShowsTheServersMessage()
         {
-            await using var app = await SignIn();
+            await using var app = await AppHarness.SignInAsync();
             await ShowChecks(app, "Accounts");
             await app.Tap("Create account");
             await app.WaitForPage<EditCheckAccountPage>();
@@ -355,13 +340,13 @@ namespace TorneVex.Tests
 
             await app.WaitForOutput("The deposit account is not valid.");
             Assert.IsType<EditCheckAccountPage>(await app.OnMain(() => Phone.Handset.CurrentPage));
-            Assert.DoesNotContain(Box(app).DepositAccounts, a => a.Nickname == "Travel");
+            Assert.DoesNotContain(app.Box.DepositAccounts, a => a.Nickname == "Travel");
         }
 
         [Fact]
         public async Task HistoryShowsASubmittedDepositWithItsChecksAndSavesItsLabels()
         {
-            await using var app = await SignIn();
+            await using var app = await AppHarness.SignInAsync();
             await ShowChecks(app, "History");
             await app.Tap(await app.Find<Label>("#1000"));
             await app.WaitForPage<CheckShipmentPage>();
@@ -380,7 +365,7 @@ namespace TorneVex.Tests
         public async Task UnsubmitReopensASubmittedDeposit()
         {
             ApiUserCheckShipment deposit = null;
-            await using var app = await SignIn(box => deposit = Deposit(box, false));
+            await using var app = await AppHarness.SignInAsync(box => deposit = Deposit(box, false));
             await ShowChecks(app, "History");
             await app.Tap(await app.Find<Label>("#" + deposit.Id));
             await app.WaitForPage<CheckShipmentPage>();
@@ -394,7 +379,7 @@ namespace TorneVex.Tests
         [Fact]
         public async Task WithoutADepositAccountMarkingChecksLeadsToTheAccounts()
         {
-            await using var app = await SignIn(box => box.DepositAccounts.Clear());
+            await using var app = await AppHarness.SignInAsync(box => box.DepositAccounts.Clear());
             await MarkChecks(app, Mail03);
 
             await app.WaitForPage<CheckAccountsPage>();
@@ -403,7 +388,7 @@ namespace TorneVex.Tests
         [Fact]
         public async Task ADepositWithAnIncompleteCheckShowsTheServersMessageAndStays()
         {
-            await using var app = await SignIn();
+            await using var app = await AppHarness.SignInAsync();
             await MarkChecks(app, Mail03);
             await app.WaitForPage<CheckDepositRequestPage>();
             await FillChecks(app, ("4711", "125.50", "Savings"), ("", "80", "Checking"));
@@ -411,7 +396,7 @@ namespace TorneVex.Tests
 
             await app.WaitForOutput("The checks are not valid.");
             Assert.IsType<CheckDepositRequestPage>(await app.OnMain(() => Phone.Handset.CurrentPage));
-            Assert.Single(Box(app).CheckShipments);
+            Assert.Single(app.Box.CheckShipments);
         }
     }
 }

@@ -67,17 +67,12 @@ namespace TorneVex.Tests
             return await app.WaitForPage<ForwardingRequestPage>();
         }
 
-        // Taps the Forwarding tab and there the inner tab with the given title.
-        static async Task<T> ShowForwarding<T>(AppHarness app) where T : Page
+        // Taps the Forwarding tab and there the inner tab with the given title; returns that page.
+        static async Task<T> ShowForwarding<T>(AppHarness app, string tab) where T : Page
         {
             await app.TapTab("Forwarding");
-            var tabs = await app.WaitForPage<ForwardingPage>();
-            return await app.OnMain(() =>
-            {
-                tabs.CurrentPage = tabs.Children.OfType<T>().Single();
-                tabs.CurrentPage.SendAppearing();
-                return (T)tabs.CurrentPage;
-            });
+            await app.TapInnerTab(tab);
+            return (T)(await app.WaitForPage<ForwardingPage>()).CurrentPage;
         }
 
         // The visible elements of type T with the text inside the page (read on the main thread).
@@ -191,7 +186,7 @@ namespace TorneVex.Tests
             var package = Box(app).OpenShipment.Items.Single(i => i.MailItem.ID == Mail(5));
             Assert.Equal(("leather boots", 60m), (package.Description, package.Value.Value));
 
-            var current = await ShowForwarding<CurrentShipmentPage>(app);
+            var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
             await app.WaitUntil(() => On<SwipeView>(current).Count() == 3);
         }
 
@@ -201,7 +196,7 @@ namespace TorneVex.Tests
             await using var app = await SignIn(box => Open(box, Home, Option(2), 1, 5));
             var cost = Box(app).OpenShipment.EstimatedCost;
 
-            var current = await ShowForwarding<CurrentShipmentPage>(app);
+            var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
             await app.WaitUntil(() => ShowsLabel(current, t => t.StartsWith("120 Main Street")));
             await app.WaitUntil(() => On<Label>(current, "Priority Mail").Any() && On<Label>(current, $"${cost}").Any());
             await app.WaitUntil(() => On<SwipeView>(current).Count() == 2);
@@ -220,7 +215,7 @@ namespace TorneVex.Tests
         public async Task EditingTheShipment_ChangesItsCarrierAndSameDay()
         {
             await using var app = await SignIn(box => Open(box, Home, Option(2), 1));
-            var current = await ShowForwarding<CurrentShipmentPage>(app);
+            var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
 
             await TapOn<Label>(app, current, "Priority Mail");
             var edit = await app.WaitForPage<EditShipmentPage>();
@@ -242,7 +237,7 @@ namespace TorneVex.Tests
         public async Task FixingAnItemsCustomsDetails_SavesThem_AndTheItemNoLongerAsksForThem()
         {
             await using var app = await SignIn(box => Open(box, Home, Option(2), 5));
-            var current = await ShowForwarding<CurrentShipmentPage>(app);
+            var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
 
             await TapOn<Button>(app, current, "Missing information !");
             var popup = await app.WaitForPage<UpdateCustomsDetailsPage>();
@@ -259,7 +254,7 @@ namespace TorneVex.Tests
         public async Task RemovingItems_TakesThemOut_AndTheLastOneRemovesTheShipment()
         {
             await using var app = await SignIn(box => Open(box, Home, Option(2), 1, 14));
-            var current = await ShowForwarding<CurrentShipmentPage>(app);
+            var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
             await app.WaitUntil(() => On<SwipeView>(current).Count() == 2);
 
             async Task Remove(int mail) => await app.Tap(await app.OnMain(() =>
@@ -279,7 +274,7 @@ namespace TorneVex.Tests
         public async Task ConsolidatingPackages_IsOfferedForSeveralPackages_AndSaved()
         {
             await using var app = await SignIn(box => Open(box, Home, Option(2), 5, 18));
-            var current = await ShowForwarding<CurrentShipmentPage>(app);
+            var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
 
             await app.WaitForText("Consolidate packages");
             var consolidate = await app.OnMain(() => On<CheckBox>(current).Single());
@@ -293,7 +288,7 @@ namespace TorneVex.Tests
         {
             await using var app = await SignIn(box => Open(box, Home, Option(2), 1));
             var id = Box(app).OpenShipment.Id;
-            var current = await ShowForwarding<CurrentShipmentPage>(app);
+            var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
 
             await TapOn<Button>(app, current, "Submit Shipment");
             var submitted = await app.WaitForPage<ShipmentSubmittedPage>();
@@ -316,7 +311,7 @@ namespace TorneVex.Tests
                 MailId = Mail(1), AddressId = Home, ForwardingOptionId = Option(2), SubmitShipment = true
             }).Id);
 
-            var history = await ShowForwarding<ShipmentHistoryPage>(app);
+            var history = await ShowForwarding<ShipmentHistoryPage>(app, "History");
             await app.WaitUntil(() => On<Label>(history, "#1001").Any() && On<Label>(history, $"#{id}").Any());
             await TapOn<Label>(app, history, $"#{id}");
             var page = await app.WaitForPage<ShipmentPage>();
@@ -331,7 +326,7 @@ namespace TorneVex.Tests
         public async Task AShipmentsLabels_AreSaved_AndAnAcceptedShipmentCannotBeUnsubmitted()
         {
             await using var app = await SignIn();
-            var history = await ShowForwarding<ShipmentHistoryPage>(app);
+            var history = await ShowForwarding<ShipmentHistoryPage>(app, "History");
 
             await TapOn<Label>(app, history, "#1001");
             var page = await app.WaitForPage<ShipmentPage>();
@@ -344,7 +339,7 @@ namespace TorneVex.Tests
         public async Task Addresses_AreListed_AndOneIsAddedEditedAndDeleted()
         {
             await using var app = await SignIn();
-            var addresses = await ShowForwarding<AddressesPage>(app);
+            var addresses = await ShowForwarding<AddressesPage>(app, "Addresses");
             await app.WaitUntil(() => ShowsLabel(addresses, t => t.StartsWith("120 Main Street")) && ShowsLabel(addresses, t => t.StartsWith("45 King Street West")));
 
             // Add: a Canadian address, its country picked from the list.
@@ -362,9 +357,19 @@ namespace TorneVex.Tests
             await app.WaitUntil(() => ShowsLabel(addresses, t => t.StartsWith("9 Bay Street\nVancouver, BC, V6B 1A1\nCanada")));
             Assert.Contains(Box(app).Addresses, a => a.Address1 == "9 Bay Street" && a.Country == "CA");
 
-            // Edit: the home address moves within the state picked from the list.
-            await app.Tap(await app.OnMain(() => On<Label>(addresses).First(l => l.Text?.StartsWith("120 Main Street") == true)));
-            edit = await app.WaitForPage<EditAddressPage>();
+            // Edit: left without saving, the address keeps its values and opens again.
+            async Task<EditAddressPage> OpenHome()
+            {
+                await app.Tap(await app.OnMain(() => On<Label>(addresses).First(l => l.Text?.StartsWith("120 Main Street") == true)));
+                return await app.WaitForPage<EditAddressPage>();
+            }
+            edit = await OpenHome();
+            await FillAddress(app, edit, "Alex", "Morgan", "77 Pine Road", "", "Peoria", null, "61602", "2175550142");
+            await app.Back();
+            await app.WaitForPage<ForwardingPage>();
+            edit = await OpenHome();
+            Assert.Equal("120 Main Street", await app.OnMain(() => On<Entry>(edit).ElementAt(2).Text));
+            // Saved, the home address moves within the state picked from the list.
             await app.OnMain(() => On<Picker>(edit).Single().SelectedItem = ((EditAddressViewModel)edit.BindingContext).StateCodeViewModels.Single(s => s.Name == "Indiana"));
             await FillAddress(app, edit, "Alex", "Morgan", "5 Oak Lane", "", "Gary", null, "46402", "2175550142");
             await TapOn<Button>(app, edit, "Save address");
@@ -384,7 +389,7 @@ namespace TorneVex.Tests
         public async Task AnAddressTheServiceRejects_ShowsItsMessage_AndStaysOnThePage()
         {
             await using var app = await SignIn();
-            var addresses = await ShowForwarding<AddressesPage>(app);
+            var addresses = await ShowForwarding<AddressesPage>(app, "Addresses");
 
             await TapOn<Button>(app, addresses, "Create address");
             var edit = await app.WaitForPage<EditAddressPage>();
@@ -395,6 +400,126 @@ namespace TorneVex.Tests
             await app.WaitForOutput("The address is not valid.\nInvalid zip code");
             Assert.Same(edit, await app.OnMain(() => Phone.Handset.CurrentPage));
             Assert.Equal(2, Box(app).Addresses.Count);
+        }
+
+        [Fact]
+        public async Task AShipmentTheServiceRefuses_ShowsWhy_AndStaysOpenUntilTheDetailsAreFixed()
+        {
+            // The letter went to Toronto without its customs details.
+            await using var app = await SignIn(box => box.UpdateShipment(Open(box, Home, Option(2), 1),
+                new UpdateShipmentModel { AddressId = Toronto, ForwardingOptionId = Option(7) }));
+            var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
+
+            await TapOn<Button>(app, current, "Submit Shipment");
+            await app.WaitForOutput("Customs details are needed for Canada.");
+            Assert.Null(Box(app).OpenShipment.Submitted);
+            Assert.NotNull(Shipping.OpenShipment);
+
+            await TapOn<Button>(app, current, "Missing information !");
+            var popup = await app.WaitForPage<UpdateCustomsDetailsPage>();
+            await app.Tap("Update details");
+            await app.WaitForOutput("Describe the contents for customs.");
+            Assert.Same(popup, await app.OnMain(() => Phone.Handset.CurrentPage));
+
+            await FillCustoms(app, popup, "paper documents", "1", InternationalContentsType.Documents);
+            await app.Tap("Update details");
+            await app.WaitForPage<ForwardingPage>();
+            await TapOn<Button>(app, current, "Submit Shipment");
+            await app.WaitForPage<ShipmentSubmittedPage>();
+            Assert.NotNull(Box(app).Shipments.Last().Submitted);
+        }
+
+        static ApiUserShipmentMailItem ShipItem(bool package) => new ApiUserShipmentMailItem
+        {
+            MailItem = new UserApiMailItem { ID = Guid.NewGuid(), isPackage = package, Images = new(), Tasks = new(), RequestableTasks = new() }
+        };
+
+        static ForwardingShipmentViewModel Shipment(ApiUserAddress address, ShippingCarrierType carrier, params ApiUserShipmentMailItem[] items) =>
+            new ForwardingShipmentViewModel(new ApiUserMailShipment { Address = address, Carrier = carrier, Items = items.ToList() });
+
+        static ForwardingShipmentViewModel Shipment(params bool[] packages) =>
+            Shipment(new ApiUserAddress(), ShippingCarrierType.USPS, packages.Select(ShipItem).ToArray());
+
+        static ShipmentMailItem Item(ApiUserAddress address, ShippingCarrierType carrier, bool package, decimal? value = null, string description = null, Country? madeIn = null)
+        {
+            var item = ShipItem(package);
+            (item.Value, item.Description, item.CountryOfManufacture) = (value, description, madeIn);
+            return Shipment(address, carrier, item).MailItems.Single();
+        }
+
+        [Fact]
+        public void AnItemNeedsDetails_ForCustomsOrAPackage_UntilItHasAValueAndATwoWordDescription_AndForFedExItsCountry()
+        {
+            var domestic = new ApiUserAddress { RequiresCustoms = false };
+            var abroad = new ApiUserAddress { RequiresCustoms = true };
+
+            Assert.False(Item(domestic, ShippingCarrierType.USPS, false).NeedsDetails);
+            Assert.True(Item(domestic, ShippingCarrierType.USPS, true).NeedsDetails);
+            Assert.True(Item(abroad, ShippingCarrierType.USPS, false, 20, "sweater").NeedsDetails);
+            Assert.True(Item(abroad, ShippingCarrierType.USPS, false, null, "wool sweater").NeedsDetails);
+            Assert.False(Item(abroad, ShippingCarrierType.USPS, false, 20, "wool sweater").NeedsDetails);
+            // The customs details ask for the country of origin on FedEx shipments, and FedEx needs it.
+            Assert.True(Item(domestic, ShippingCarrierType.FedEx, true, 20, "wool sweater").NeedsDetails);
+            Assert.False(Item(domestic, ShippingCarrierType.FedEx, true, 20, "wool sweater", Country.CA).NeedsDetails);
+        }
+
+        [Fact]
+        public void PackagesWithLetters_MustBeConsolidated_WhileSeveralPackagesMayBe()
+        {
+            var mixed = Shipment(true, false);
+            Assert.Equal((true, true, true), (mixed.MustConsolidate, mixed.ConsolidatePackages, mixed.ShowPackageConsolidationOption));
+            var packages = Shipment(true, true);
+            Assert.Equal((false, false, true), (packages.MustConsolidate, packages.ConsolidatePackages, packages.ShowPackageConsolidationOption));
+            Assert.False(Shipment(true).ShowPackageConsolidationOption);
+            Assert.False(Shipment(false, false).ShowPackageConsolidationOption);
+        }
+
+        [Fact]
+        public void TheDeliveryEstimate_CountsTheCarriersDaysFromTodaysPosting_OrTomorrowsAfterFourPm()
+        {
+            var shipment = Shipment(false);
+            ShipmentSubmittedViewModel Submitted(byte? min, byte? max) => new ShipmentSubmittedViewModel(shipment,
+                new CarrierOptionViewModel(new ApiCarrier { Name = "USPS" }, new ApiCarrierOption { MinDeliveryTime = min, MaxDeliveryTime = max }));
+            var usa = DateTime.UtcNow.AddHours(-4);
+            var posted = usa.Hour > 15 ? usa.AddDays(1) : usa;
+            string Day(int days) => posted.AddDays(days).ToString("dddd, MMMM d");
+
+            Assert.Equal(Day(2) + " - " + Day(5), Submitted(2, 5).DeliveryEstimate);
+            Assert.Equal(Day(3), Submitted(3, 3).DeliveryEstimate);
+            Assert.Equal(Day(3), Submitted(3, null).DeliveryEstimate);
+            Assert.True(Submitted(3, null).HasDeliveryEstimate);
+            Assert.False(Submitted(0, 2).HasDeliveryEstimate);
+            Assert.False(Submitted(null, null).HasDeliveryEstimate);
+        }
+
+        [Fact]
+        public async Task TheDefaultChoice_IsThePrimaryAddressAndItsFirstOption_AndAnOptionTheNextAddressAlsoOffersIsKept()
+        {
+            // The details ask the service (at the address the harness sets) whether same-day shipping is offered.
+            await using var app = await AppHarness.StartAsync();
+            ApiAddressForwardingOption Address(string street, bool primary, params (int Option, decimal Cost)[] options) => new ApiAddressForwardingOption
+            {
+                id = Guid.NewGuid(),
+                Address = street,
+                isPrimary = primary,
+                Carriers = new List<ApiCarrier>
+                {
+                    new ApiCarrier { Name = "USPS", Options = options.Select(o => new ApiCarrierOption { id = Option(o.Option), EstimatedCost = o.Cost }).ToList() }
+                }
+            };
+            var details = await app.OnMain(() => new ForwardingDetailsViewModel(new[]
+            {
+                Address("1 Elm Street", false, (1, 5m)),
+                Address("2 Elm Street", true, (2, 12m), (3, 8m)),
+                Address("3 Elm Street", false, (4, 4m), (3, 9m))
+            }));
+
+            Assert.Equal(("2 Elm Street", Option(2)), (details.SelectedAddress.Address, details.SelectedCarrierOption.id));
+            details.SelectedCarrierOption = details.CurrentOptions.Single(o => o.id == Option(3));
+            details.SelectedAddress = details.Addresses.Single(a => a.Address == "3 Elm Street");
+            Assert.Equal(Option(3), details.SelectedCarrierOption.id);
+            details.SelectedAddress = details.Addresses.Single(a => a.Address == "1 Elm Street");
+            Assert.Equal(Option(1), details.SelectedCarrierOption.id);
         }
 
         // Fills EditAddressPage's entries in their order: first and last name, address lines, city, the province

@@ -18,9 +18,7 @@ namespace TorneVex.Tests
     [Collection(AppHarness.Collection)]
     public class InboxJobTests
     {
-        static ApiServer.Mailbox Box(AppHarness app) => app.Store.Accounts.Single(a => a.User == AppHarness.User).Box;
-
-        static UserApiMailItem Mail(AppHarness app, string barcode) => Box(app).Mail.SingleOrDefault(m => m.Barcode == barcode);
+        static UserApiMailItem Mail(AppHarness app, string barcode) => app.Box.Mail.SingleOrDefault(m => m.Barcode == barcode);
 
         static async Task<AppHarness> SignIn(Action<ApiServer.Mailbox> setUp = null)
         {
@@ -28,13 +26,7 @@ namespace TorneVex.Tests
             InboxViewModel.CurrentFolder = Guid.Empty;
             InboxViewModel.CurrentFolderType = FolderViewModel.FolderTypes.Inbox;
             FoldersViewModel.SavedFolders = null;
-            var app = await AppHarness.StartAsync();
-            setUp?.Invoke(Box(app));
-            await app.WaitForPage<LoginPage>();
-            await app.Type("Email", AppHarness.User);
-            await app.Type("Password", AppHarness.Password);
-            await app.Tap("Login");
-            await app.WaitForPage<InboxPage>();
+            var app = await AppHarness.SignInAsync(setUp);
             await app.WaitUntil(() => Cards().Count() == ApiServer.Mailbox.PageSize);
             return app;
         }
@@ -166,18 +158,18 @@ namespace TorneVex.Tests
             await app.Tap(await app.OnMain(() => page.ToolbarItems[0]));
             await app.WaitForText("Receipts");
             await app.WaitForOutput("[Toast] 'Receipts' folder created.");
-            Assert.Contains(Box(app).Folders, f => f.Name == "Receipts");
+            Assert.Contains(app.Box.Folders, f => f.Name == "Receipts");
 
             app.Answer("Invoices");
             await app.Tap(await app.OnMain(() => RowAction("Receipts", 1)));
             await app.WaitForText("Invoices");
-            Assert.Contains(Box(app).Folders, f => f.Name == "Invoices");
+            Assert.Contains(app.Box.Folders, f => f.Name == "Invoices");
 
             app.Answer("yes");
             await app.Tap(await app.OnMain(() => RowAction("Invoices", 0)));
             await app.WaitUntil(() => !AppHarness.Shown<Label>("Invoices").Any());
-            Assert.DoesNotContain(Box(app).Folders, f => f.Name == "Invoices");
-            Assert.Equal(new[] { "Bills", "Taxes" }, Box(app).Folders.Select(f => f.Name));
+            Assert.DoesNotContain(app.Box.Folders, f => f.Name == "Invoices");
+            Assert.Equal(new[] { "Bills", "Taxes" }, app.Box.Folders.Select(f => f.Name));
         }
 
         // The swipe action (0: delete, 1: rename) of a folder row.
@@ -200,7 +192,7 @@ namespace TorneVex.Tests
             await app.Tap(await app.OnMain(() => RowAction("Taxes", 0)));
 
             await app.WaitUntil(() => app.Output.Contains("Are you sure you want to delete this folder?"));
-            Assert.Equal(new[] { "Bills", "Taxes" }, Box(app).Folders.Select(f => f.Name));
+            Assert.Equal(new[] { "Bills", "Taxes" }, app.Box.Folders.Select(f => f.Name));
             Assert.DoesNotContain("folder created", app.Output);
             Assert.DoesNotContain("renamed", app.Output);
             Assert.DoesNotContain("deleted", app.Output);
@@ -235,12 +227,12 @@ namespace TorneVex.Tests
             await app.WaitUntil(() => CardText("PK4410005").Contains("Describe Contents"));
             var task = Mail(app, "PK4410005").Tasks.Single();
             Assert.Equal(TaskNameId.DescribeContents, task.Type);
-            Assert.Equal("Is it the blue vase?", Box(app).TaskNotes[task.ID]);
+            Assert.Equal("Is it the blue vase?", app.Box.TaskNotes[task.ID]);
 
             await Request(app, "EN4410002", "Rescan", "yes");
             await app.WaitUntil(() => CardText("EN4410002").Contains("Rescan"));
             task = Mail(app, "EN4410002").Tasks.Single(t => t.Type == TaskNameId.Rescan);
-            Assert.StartsWith("Contains a credit card.", Box(app).TaskNotes[task.ID]);
+            Assert.StartsWith("Contains a credit card.", app.Box.TaskNotes[task.ID]);
         }
 
         [Fact]
@@ -287,7 +279,7 @@ namespace TorneVex.Tests
             await app.WaitForPage<InboxPage>();
             await app.WaitForOutput("[Toast] Item moved to Taxes");
             await app.WaitUntil(() => Gone("EN4410001"));
-            Assert.Equal(Box(app).Folders.Single(f => f.Name == "Taxes").id, Mail(app, "EN4410001").FolderId);
+            Assert.Equal(app.Box.Folders.Single(f => f.Name == "Taxes").id, Mail(app, "EN4410001").FolderId);
         }
 
         [Fact]
@@ -339,7 +331,7 @@ namespace TorneVex.Tests
             await app.WaitUntil(() => !CardText("EN4410001").Contains("Forward"));
             await app.WaitUntil(() => !AppHarness.Shown<Label>("You have an outstanding shipment request.").Any());
             Assert.Null(Shipping.OpenShipment);
-            Assert.Null(Box(app).OpenShipment);
+            Assert.Null(app.Box.OpenShipment);
             Assert.DoesNotContain("[Add to Shipment]", await Shows(app, "EN4410003"));
         }
 
@@ -362,11 +354,11 @@ namespace TorneVex.Tests
             await app.Tap(await app.OnMain(() => gallery.ToolbarItems[1]));
             await app.WaitForOutput("[Toast] Saved EN4410002_0.jpg");
             var folder = Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "imagesFolder");
-            Assert.Equal(ApiServer.Store.File(Box(app).ImageFiles[images.ImageSources[0].Id]), File.ReadAllBytes(Path.Combine(folder, "EN4410002_0.jpg")));
+            Assert.Equal(ApiServer.Store.File(app.Box.ImageFiles[images.ImageSources[0].Id]), File.ReadAllBytes(Path.Combine(folder, "EN4410002_0.jpg")));
 
             await app.Tap(await app.OnMain(() => gallery.ToolbarItems[0]));
             await app.WaitForOutput("[Launcher] " + Path.Combine(folder, "EN4410002.pdf"));
-            Assert.Equal(Box(app).Document(mail.ID), File.ReadAllBytes(Path.Combine(folder, "EN4410002.pdf")));
+            Assert.Equal(app.Box.Document(mail.ID), File.ReadAllBytes(Path.Combine(folder, "EN4410002.pdf")));
         }
 
         [Fact]
@@ -379,7 +371,7 @@ namespace TorneVex.Tests
             await TapInCard(app, "EN4410002", "View");
             var file = Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "imagesFolder", "EN4410002.pdf");
             await app.WaitForOutput("[Launcher] " + file);
-            Assert.Equal(Box(app).Document(mail.ID), File.ReadAllBytes(file));
+            Assert.Equal(app.Box.Document(mail.ID), File.ReadAllBytes(file));
 
             app.Answer("Share", "accountant@example.com");
             await TapInCard(app, "EN4410002", "View");
@@ -389,7 +381,7 @@ namespace TorneVex.Tests
             app.Answer("Share", "Dropbox");
             await TapInCard(app, "EN4410002", "View");
             await app.WaitForOutput("[Toast] Shared to Dropbox");
-            Assert.Equal(new[] { mail.ID + " to accountant@example.com", mail.ID + " to Dropbox" }, Box(app).Shared);
+            Assert.Equal(new[] { mail.ID + " to accountant@example.com", mail.ID + " to Dropbox" }, app.Box.Shared);
         }
 
         [Fact]
@@ -426,7 +418,7 @@ namespace TorneVex.Tests
             await app.WaitUntil(() => CardText("PK4410005").Contains("Return"));
             var task = Mail(app, "PK4410005").Tasks.Single();
             Assert.Equal(TaskNameId.Return, task.Type);
-            Assert.Equal($"Return label: {new FileInfo(label).Length} bytes, PDF", Box(app).TaskNotes[task.ID]);
+            Assert.Equal($"Return label: {new FileInfo(label).Length} bytes, PDF", app.Box.TaskNotes[task.ID]);
         }
 
         [Fact]

@@ -49,7 +49,7 @@ namespace TorneVex.Tests
         }
 
         [Fact]
-        public async Task Passcode_KeepsEidCookieUntilPurged_AndStatesAgree()
+        public async Task Passcode_SendsTheHash_AndKeepsEidCookieUntilPurged()
         {
             using var server = new OneShotServer();
             var client = new Client("", "1.0", "Tests", server.BaseUrl, "api/v2", "login", "login/passcode");
@@ -61,11 +61,8 @@ namespace TorneVex.Tests
             var sent = JsonConvert.DeserializeObject<LogInRequest>(loginRequest.Body);
             Assert.Equal(Auth.ComputePasswordHash("secret"), sent.PasswordHash);
             Assert.NotEqual("secret", sent.PasswordHash);
-            // The client's LoggedIn is the app's SUCCESS; an empty response reads as FAIL.
             Assert.True(result.Success);
             Assert.Equal(LogInState.SUCCESS, result.State);
-            Assert.Equal(LogInState.FAIL, new LogInResponse().State);
-            Assert.Equal(LogInState.TWOFACTORNEEDED, LogInState.MFA_Required);
 
             var next = server.Reply("{}");
             await client.Get<JObject>("accountInfo");

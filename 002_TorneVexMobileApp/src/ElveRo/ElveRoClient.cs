@@ -96,9 +96,9 @@ namespace ElveRo
             var content = await httpResponse.Content.ReadAsStringAsync().ConfigureAwait(false);
             return new Response<T>(status, content);
         }
-        internal async Task<Response<T>> MobilePost<T>(string id = null, dynamic queryArgsStringGuidOrEnum = null, dynamic content = null)
+        internal async Task<Response<T>> MobilePost<T>(string id = null, dynamic queryArgsStringGuidOrEnum = null, dynamic model = null)
         {
-            HttpResponseMessage httpResponse = await this.ExecHttpResponse(id, queryArgsStringGuidOrEnum, HttpMethod.POST, content).ConfigureAwait(false);
+            HttpResponseMessage httpResponse = await this.ExecHttpResponse(id, queryArgsStringGuidOrEnum, HttpMethod.POST, model).ConfigureAwait(false);
             var status = httpResponse.StatusCode;
             var c = await httpResponse.Content.ReadAsStringAsync().ConfigureAwait(false);
             return new Response<T>(status, c);

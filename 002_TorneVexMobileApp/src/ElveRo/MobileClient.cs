@@ -108,7 +108,7 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<MailItem>> RequestTask2(TaskRequest request)
         {
-            var result = await Client.MobilePost<MailItem>("task/create", content: new TaskRequestModel()
+            var result = await Client.MobilePost<MailItem>("task/create", model: new TaskRequestModel()
             {
                 MailId = request.IMail.ID,
                 TaskType = request.TaskId
@@ -121,7 +121,7 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<MailItem>> RequestTaskWithNotes2(TaskRequest request, string Notes)
         {
-            var result = await Client.MobilePost<MailItem>("task/createwithnotes", content: new TaskRequestWithNotesModel()
+            var result = await Client.MobilePost<MailItem>("task/createwithnotes", model: new TaskRequestWithNotesModel()
             {
                 MailId = request.IMail.ID,
                 TaskType = request.TaskId,
@@ -131,18 +131,18 @@ namespace ElveRo
         }
         public static async Task<ElveRoClient.Response<MailItem>> RequestRescan(RescanRequestModel request)
         {
-            var result = await Client.MobilePost<MailItem>("task/rescan", content: request);
+            var result = await Client.MobilePost<MailItem>("task/rescan", model: request);
             return result;
         }
 
         public static async Task<ElveRoClient.Response<UserApiMailItem>> RequestPackageReturn(PackageReturnRequestModel request)
         {
-            var result = await Client.MobilePost<UserApiMailItem>("task/packagereturn", content: request);
+            var result = await Client.MobilePost<UserApiMailItem>("task/packagereturn", model: request);
             return result;
         }
         public static async Task<ElveRoClient.Response<MailItem>> CancelTask2(TaskCancelModel model)
         {
-            var result = await Client.MobilePost<MailItem>("task/cancel", content: model);
+            var result = await Client.MobilePost<MailItem>("task/cancel", model: model);
             return result;
         }
         public static async Task<ElveRoClient.Response<ApiMailFolders>> GetMailFolders2()
@@ -192,7 +192,7 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<MailItem>> SetCheckImages(CheckImagesRequest request)
         {
-            var result = await Client.MobilePost<MailItem>("checks/images", content: request);
+            var result = await Client.MobilePost<MailItem>("checks/images", model: request);
             return result;
         }
 
@@ -250,7 +250,7 @@ namespace ElveRo
         {
             OnLoad(true);
 
-            var result = await Client.MobilePost<bool>("login/resendcode", content: new
+            var result = await Client.MobilePost<bool>("login/resendcode", new
             {
                 accountId = username
             });
@@ -310,7 +310,7 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<UserApiMailItem>> RequestTask(TaskRequest request)
         {
-            var result = await Client.MobilePost<UserApiMailItem>("task/create", content: new TaskRequestModel()
+            var result = await Client.MobilePost<UserApiMailItem>("task/create", model: new TaskRequestModel()
             {
                 MailId = request.IMail.ID,
                 TaskType = request.TaskId
@@ -320,7 +320,7 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<UserApiMailItem>> RequestTaskWithNotes(TaskRequest request, string Notes)
         {
-            var result = await Client.MobilePost<UserApiMailItem>("task/createwithnotes", content: new TaskRequestWithNotesModel()
+            var result = await Client.MobilePost<UserApiMailItem>("task/createwithnotes", model: new TaskRequestWithNotesModel()
             {
                 MailId = request.IMail.ID,
                 TaskType = request.TaskId,
@@ -331,7 +331,7 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<UserApiMailItem>> CancelTask(TaskCancelModel model)
         {
-            var result = await Client.MobilePost<UserApiMailItem>("task/cancel", content: model);
+            var result = await Client.MobilePost<UserApiMailItem>("task/cancel", model: model);
             return result;
         }
 
@@ -411,7 +411,7 @@ namespace ElveRo
         /// </summary>
         public static async Task SetNotificationSettings(NotificationOptionsViewModel model)
         {
-            await Client.MobilePost<HttpResponseMessage>("accountInfo/settings", content: model);
+            await Client.MobilePost<HttpResponseMessage>("accountInfo/settings", model: model);
         }
         #endregion
 
@@ -471,7 +471,7 @@ namespace ElveRo
         {
             OnLoad(true);
 
-            var result = await Client.MobilePost<bool>("shipments/sameday", content: new SameDayShippingModel()
+            var result = await Client.MobilePost<bool>("shipments/sameday", model: new SameDayShippingModel()
             {
                 Id = shipmentId,
                 SameDay = sameDay
@@ -484,48 +484,48 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<ApiUserMailShipment>> CreateShipment(CreateShipmentModel model)
         {
-            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/create", content: model);
+            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/create", model: model);
             return result;
         }
         public static async Task<ElveRoClient.Response<ApiUserMailShipment>> UpdateShipment(UpdateShipmentModel model)
         {
-            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/update", content: model);
+            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/update", model: model);
             return result;
         }
 
         public static async Task<ElveRoClient.Response<ApiUserShipmentMailItem>> AddToShipment(AddToShipmentModel model)
         {
-            var result = await Client.MobilePost<ApiUserShipmentMailItem>("shipments/add", content: model);
+            var result = await Client.MobilePost<ApiUserShipmentMailItem>("shipments/add", model: model);
             return result;
         }
 
         public static async Task<ElveRoClient.Response<UserApiMailItem>> RemoveFromShipment(Guid MailId, int ShipmentId)
         {
-            var result = await Client.MobilePost<UserApiMailItem>("shipments/remove", content: new { MailId, ShipmentId });
+            var result = await Client.MobilePost<UserApiMailItem>("shipments/remove", model: new { MailId, ShipmentId });
             return result;
         }
 
         public static async Task<ElveRoClient.Response<ApiUserShipmentMailItem>> UpdateShipmentItem(UpdateShipmentItemModel model)
         {
-            var result = await Client.MobilePost<ApiUserShipmentMailItem>("shipments/updateitem", content: model);
+            var result = await Client.MobilePost<ApiUserShipmentMailItem>("shipments/updateitem", model: model);
             return result;
         }
 
         public static async Task<ElveRoClient.Response<ApiUserMailShipment>> SetShipmentConsolidate(ConsolidateShipmentModel model)
         {
-            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/consolidate", content: model);
+            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/consolidate", model: model);
             return result;
         }
 
         public static async Task<ElveRoClient.Response<bool>> SubmitShipment(int ShipmentId)
         {
-            var result = await Client.MobilePost<bool>("shipments/submit", content: new { ShipmentId });
+            var result = await Client.MobilePost<bool>("shipments/submit", model: new { ShipmentId });
             return result;
         }
 
         public static async Task<ElveRoClient.Response<ApiUserMailShipment>> UnsubmitShipment(int ShipmentId)
         {
-            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/unsubmit", content: new ShipmentOwnershipModel()
+            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/unsubmit", model: new ShipmentOwnershipModel()
             {
                 Id = ShipmentId
             });
@@ -537,7 +537,7 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<bool>> DeleteShipment()
         {
-            var result = await Client.MobilePost<bool>("shipments/delete", content: null);
+            var result = await Client.MobilePost<bool>("shipments/delete", model: null);
             return result;
         }
 
@@ -562,13 +562,13 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<ApiFolder>> CreateFolder(FolderCreateRequest request)
         {
-            var response = await Client.MobilePost<ApiFolder>("folders/create", content: request);
+            var response = await Client.MobilePost<ApiFolder>("folders/create", model: request);
             return response;
         }
 
         public static async Task<ElveRoClient.Response<bool>> DeleteFolder(Guid id)
         {
-            var response = await Client.MobilePost<bool>("folders/delete", content: new FolderDeleteRequest()
+            var response = await Client.MobilePost<bool>("folders/delete", model: new FolderDeleteRequest()
             {
                 id = id
             });
@@ -577,7 +577,7 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<ApiFolder>> RenameFolder(FolderRenameRequest request)
         {
-            var response = await Client.MobilePost<ApiFolder>("folders/rename", content: request);
+            var response = await Client.MobilePost<ApiFolder>("folders/rename", model: request);
             return response;
         }
 
@@ -652,7 +652,7 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<ApiUserCheckShipment>> UnsubmitCheckShipment(int ShipmentId)
         {
-            var result = await Client.MobilePost<ApiUserCheckShipment>("checks/unsubmit", content: new ShipmentOwnershipModel()
+            var result = await Client.MobilePost<ApiUserCheckShipment>("checks/unsubmit", model: new ShipmentOwnershipModel()
             {
                 Id = ShipmentId
             });
@@ -665,12 +665,12 @@ namespace ElveRo
         /// </summary>
         public static async Task DeviceAdd(DeviceAddRequest request)
         {
-            var result = await Client.MobilePost<HttpResponseMessage>("device/add", content: request);
+            var result = await Client.MobilePost<HttpResponseMessage>("device/add", model: request);
 
         }
         public static async Task DeviceRemove(DeviceRemoveRequest request)
         {
-            var result = await Client.MobilePost<HttpResponseMessage>("device/remove", content: request);
+            var result = await Client.MobilePost<HttpResponseMessage>("device/remove", model: request);
         }
 
         /// <summary>
@@ -679,7 +679,7 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<string>> ShareToEmail(Guid docId, string email)
         {
-            var result = await Client.MobilePost<string>("pdf/email", content: new ShareToEmail()
+            var result = await Client.MobilePost<string>("pdf/email", model: new ShareToEmail()
             {
                 docId = docId,
                 Email = email
@@ -692,7 +692,7 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<IntegrationUploadResponse>> ShareToIntegration(Guid docId, IntegrationType integration)
         {
-            var result = await Client.MobilePost<IntegrationUploadResponse>("pdf/integration", content: new ShareToIntegration()
+            var result = await Client.MobilePost<IntegrationUploadResponse>("pdf/integration", model: new ShareToIntegration()
             {
                 docId = docId,
                 Integration = integration

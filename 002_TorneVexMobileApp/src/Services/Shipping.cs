@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using TorneVex.Models.Api;
 using TorneVex.Models;
 using Xamarin.Forms;
@@ -19,15 +20,20 @@ namespace TorneVex.MobileApp.Services
 
         /// <summary>
         /// Drops the item from the open shipment and tells the inbox; when the last item leaves, the
-        /// shipment is gone (the service deletes it too). The service is told here only when asked.
+        /// shipment is gone (the service deletes it too). With removeOnServer the service is told
+        /// first (nothing changes when it refuses) and the inbox reloads the item's card.
         /// </summary>
-        public static void RemoveFromCurrentShipment(ContentPage sender, MailItem mail, bool removeOnServer)
+        public static async Task RemoveFromCurrentShipment(ContentPage sender, MailItem mail, bool removeOnServer)
         {
             if (OpenShipment == null)
                 return;
 
             if (removeOnServer)
-                _ = ElveRo.MobileClient.RemoveFromShipment(mail.ID, OpenShipment.Id);
+            {
+                if (!(await ElveRo.MobileClient.RemoveFromShipment(mail.ID, OpenShipment.Id)).OK)
+                    return;
+                MessagingCenter.Send<ContentPage, Guid>(sender, "refreshItem", mail.ID);
+            }
 
             OpenShipment.Items.RemoveAll(m => m.MailItem.ID == mail.ID);
             MessagingCenter.Send<ContentPage, IEnumerable<Guid>>(sender, "removeItemsFromShipment", new[] { mail.ID });

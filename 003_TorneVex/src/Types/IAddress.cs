@@ -169,9 +169,7 @@ namespace TorneVex.Types
         [CarrierTrackingFormat("http://wwwapps.ups.com/WebTracking/track?trackNums={0}&track.y=10")]
         UPS,
         [CarrierTrackingFormat("https://www.fedex.com/apps/fedextrack/?action=track&trackingnumber={0}&cntry_code=us&locale=en_US")]
-        FedEx,
-        [CarrierTrackingFormat("https://www.dhl.com/us-en/home/tracking.html?tracking-id={0}")]
-        DHL
+        FedEx
     }
 
     public enum InternationalContentsType

@@ -29,11 +29,6 @@ namespace TorneVex.Types
             isResidentialAddress = toCopy.isResidentialAddress;
         }
 
-        public ShippingAddress(ShippingAddress toCopy) : this((IShippingAddress)toCopy)
-        {
-
-        }
-
         public virtual bool IsInternational => Country != TorneVex.Models.Country.US.ToName();
         public string Name { get; set; }
         public string Company { get; set; }
