@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using TorneVex.MobileApp.Services;
@@ -100,7 +99,6 @@ namespace TorneVex.Tests
         // Types the customs details shown on the page: description, value and contents type.
         static Task FillCustoms(AppHarness app, Page page, string description, string value, InternationalContentsType type) => app.OnMain(() =>
         {
-            var details = On<ItemCustomsDetailsControl>(page).Single();
             SetText(On<Entry>(page).Single(e => e.Placeholder == "Description"), description);
             SetText(On<Entry>(page).Single(e => e.Placeholder == "Value"), value);
             On<Picker>(page).Single(p => p.Title == "Contents type").SelectedItem = type;
@@ -246,6 +244,10 @@ namespace TorneVex.Tests
 
             await app.WaitForPage<ForwardingPage>();
             await app.WaitUntil(() => On<SwipeView>(current).Count() == 1 && !On<Button>(current, "Missing information !").Any());
+            await app.TapInnerTab("History");
+            await app.TapInnerTab("Current Shipment");
+            await app.WaitUntil(() => On<SwipeView>(current).Count() == 1);
+            Assert.False(await app.OnMain(() => On<Button>(current, "Missing information !").Any()));
             var item = Box(app).OpenShipment.Items.Single();
             Assert.Equal(("leather boots", 60m, InternationalContentsType.Merchandise), (item.Description, item.Value.Value, item.CustomsType));
         }
@@ -297,6 +299,9 @@ namespace TorneVex.Tests
             await app.WaitUntil(() => On<Label>(submitted, "Estimated delivery").Any() && ShowsLabel(submitted, t => t.Contains(" - ")));
             Assert.NotNull(Box(app).Shipments.Single(s => s.Id == id).Submitted);
 
+            await app.Tap("View shipment history");
+            var history = await app.WaitForPage<ShipmentHistoryPage>();
+            await app.WaitUntil(() => On<Label>(history, $"#{id}").Any());
             await app.TapTab("Inbox");
             await app.WaitForPage<InboxPage>();
             await app.WaitUntil(() => !AppHarness.Shown<Label>("You have an outstanding shipment request.").Any());
@@ -448,7 +453,7 @@ namespace TorneVex.Tests
         }
 
         [Fact]
-        public void AnItemNeedsDetails_ForCustomsOrAPackage_UntilItHasAValueAndATwoWordDescription_AndForFedExItsCountry()
+        public void AnItemNeedsDetails_ForCustomsOrAPackage_UntilItHasAValueAndATwoWordDescription_AndForDHLItsCountry()
         {
             var domestic = new ApiUserAddress { RequiresCustoms = false };
             var abroad = new ApiUserAddress { RequiresCustoms = true };
@@ -458,9 +463,9 @@ namespace TorneVex.Tests
             Assert.True(Item(abroad, ShippingCarrierType.USPS, false, 20, "sweater").NeedsDetails);
             Assert.True(Item(abroad, ShippingCarrierType.USPS, false, null, "wool sweater").NeedsDetails);
             Assert.False(Item(abroad, ShippingCarrierType.USPS, false, 20, "wool sweater").NeedsDetails);
-            // The customs details ask for the country of origin on FedEx shipments, and FedEx needs it.
-            Assert.True(Item(domestic, ShippingCarrierType.FedEx, true, 20, "wool sweater").NeedsDetails);
-            Assert.False(Item(domestic, ShippingCarrierType.FedEx, true, 20, "wool sweater", Country.CA).NeedsDetails);
+            // DHL also needs the country of manufacture.
+            Assert.True(Item(domestic, ShippingCarrierType.DHL, true, 20, "wool sweater").NeedsDetails);
+            Assert.False(Item(domestic, ShippingCarrierType.DHL, true, 20, "wool sweater", Country.CA).NeedsDetails);
         }
 
         [Fact]

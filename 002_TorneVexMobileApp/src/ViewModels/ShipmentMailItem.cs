@@ -41,8 +41,8 @@ namespace TorneVex.MobileApp.ViewModels
                     if (Value.HasValue && !String.IsNullOrEmpty(Description)
                         && Description.Split(' ').Count() >= 2)
                     {
-                        // FedEx also requires the country of manufacture, which the customs details ask for FedEx.
-                        if (Shipment.Carrier == ShippingCarrierType.FedEx)
+                        // DHL also requires the country of manufacture.
+                        if (Shipment.Carrier == ShippingCarrierType.DHL)
                         {
                             return !CountryOfManufacture.HasValue;
                         }

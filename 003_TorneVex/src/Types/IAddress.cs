@@ -169,7 +169,8 @@ namespace TorneVex.Types
         [CarrierTrackingFormat("http://wwwapps.ups.com/WebTracking/track?trackNums={0}&track.y=10")]
         UPS,
         [CarrierTrackingFormat("https://www.fedex.com/apps/fedextrack/?action=track&trackingnumber={0}&cntry_code=us&locale=en_US")]
-        FedEx
+        FedEx,
+        DHL
     }
 
     public enum InternationalContentsType
