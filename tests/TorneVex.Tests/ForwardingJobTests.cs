@@ -27,21 +27,6 @@ namespace TorneVex.Tests
         // Mail 01, 03, 14 are letters and 05, 18 packages on the inbox's first pages.
         static Guid Mail(int n) => Guid.Parse($"a0000000-0000-0000-0000-{n:D12}");
 
-        static ApiServer.Mailbox Box(AppHarness app) => app.Store.Accounts.Single(a => a.User == AppHarness.User).Box;
-
-        // Starts the app, lets the server's mailbox be set up, and signs in.
-        static async Task<AppHarness> SignIn(Action<ApiServer.Mailbox> setUp = null)
-        {
-            var app = await AppHarness.StartAsync();
-            setUp?.Invoke(Box(app));
-            await app.WaitForPage<LoginPage>();
-            await app.Type("Email", AppHarness.User);
-            await app.Type("Password", AppHarness.Password);
-            await app.Tap("Login");
-            await app.WaitForPage<InboxPage>();
-            return app;
-        }
-
         // An open shipment of the items, to the address by the carrier option.
         static ApiUserMailShipment Open(ApiServer.Mailbox box, Guid address, Guid option, params int[] mail)
         {
@@ -108,7 +93,7 @@ namespace TorneVex.Tests
         [Fact]
         public async Task ForwardingOneItem_ShipsIt_OrOpensAShipmentThatOtherCardsCanJoin()
         {
-            await using var app = await SignIn();
+            await using var app = await AppHarness.SignInAsync();
 
             var request = await Forward(app, 1);
             await app.WaitUntil(() => ShowsLabel(request, t => t.StartsWith("120 Main Street\nApt 4B\nSpringfield, IL, 62701")));
@@ -118,7 +103,7 @@ namespace TorneVex.Tests
             await app.Tap("Ship this single item");
             await app.WaitForOutput("Your shipment request has been submitted!");
             await app.WaitForPage<InboxPage>();
-            var shipped = Box(app).Shipments.Last();
+            var shipped = app.Box.Shipments.Last();
             Assert.NotNull(shipped.Submitted);
             Assert.Equal((Home, Option(1), Mail(1)), (shipped.Address.id, shipped.CarrierOptionId, shipped.Items.Single().MailItem.ID));
 
@@ -129,14 +114,14 @@ namespace TorneVex.Tests
             await app.WaitForPage<InboxPage>();
             await app.WaitForText("You have an outstanding shipment request.");
             await app.WaitUntil(() => AppHarness.Shown<Button>("Add to Shipment").Any(b => ((MailItem)b.BindingContext).ID == Mail(3)));
-            Assert.Null(Box(app).OpenShipment.Submitted);
-            Assert.Equal(Mail(14), Box(app).OpenShipment.Items.Single().MailItem.ID);
+            Assert.Null(app.Box.OpenShipment.Submitted);
+            Assert.Equal(Mail(14), app.Box.OpenShipment.Items.Single().MailItem.ID);
         }
 
         [Fact]
         public async Task ChoosingTheAddressAndTheCarrierOption_ShowsThemOnTheRequest_AndTheShipmentTakesThem()
         {
-            await using var app = await SignIn();
+            await using var app = await AppHarness.SignInAsync();
             var request = await Forward(app, 5);
             await app.WaitForText("Priority Mail");
 
@@ -159,7 +144,7 @@ namespace TorneVex.Tests
             await FillCustoms(app, request, "wool sweater", "40", InternationalContentsType.Gift);
             await app.Tap(await app.OnMain(() => On<Button>(request, "I want to add more items").First(b => b.IsEnabled)));
             await app.WaitForOutput("You have opened a shipment");
-            var shipment = Box(app).OpenShipment;
+            var shipment = app.Box.OpenShipment;
             Assert.Equal((Toronto, Option(8)), (shipment.Address.id, shipment.CarrierOptionId));
             Assert.Equal(("wool sweater", 40m, InternationalContentsType.Gift), (shipment.Items[0].Description, shipment.Items[0].Value.Value, shipment.Items[0].CustomsType));
         }
@@ -167,12 +152,12 @@ namespace TorneVex.Tests
         [Fact]
         public async Task AddingToTheOpenShipment_Directly_OrThroughTheCustomsDetails_PutsTheItemsInTheCurrentShipment()
         {
-            await using var app = await SignIn(box => Open(box, Home, Option(2), 1));
+            await using var app = await AppHarness.SignInAsync(box => Open(box, Home, Option(2), 1));
             await app.WaitForText("You have an outstanding shipment request.");
 
             await TapOnCard(app, 14, "Add to Shipment");
             await app.WaitForOutput("Added to shipment.");
-            Assert.Equal(2, Box(app).OpenShipment.Items.Count);
+            Assert.Equal(2, app.Box.OpenShipment.Items.Count);
 
             // A package needs its customs details first.
             await TapOnCard(app, 5, "Add to Shipment");
@@ -181,7 +166,7 @@ namespace TorneVex.Tests
             await app.Tap("Add to shipment");
             await app.WaitForPage<InboxPage>();
             await app.WaitUntil(() => app.Output.Split("Added to shipment.").Length == 3);
-            var package = Box(app).OpenShipment.Items.Single(i => i.MailItem.ID == Mail(5));
+            var package = app.Box.OpenShipment.Items.Single(i => i.MailItem.ID == Mail(5));
             Assert.Equal(("leather boots", 60m), (package.Description, package.Value.Value));
 
             var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
@@ -191,8 +176,8 @@ namespace TorneVex.Tests
         [Fact]
         public async Task CurrentShipment_ShowsTheOpenShipment_AndDeletingItShowsTheEmptyMessage()
         {
-            await using var app = await SignIn(box => Open(box, Home, Option(2), 1, 5));
-            var cost = Box(app).OpenShipment.EstimatedCost;
+            await using var app = await AppHarness.SignInAsync(box => Open(box, Home, Option(2), 1, 5));
+            var cost = app.Box.OpenShipment.EstimatedCost;
 
             var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
             await app.WaitUntil(() => ShowsLabel(current, t => t.StartsWith("120 Main Street")));
@@ -205,14 +190,14 @@ namespace TorneVex.Tests
             await TapOn<Button>(app, current, "\uf1f8");
             await app.WaitForOutput("Shipment deleted.");
             await app.WaitUntil(() => On<Label>(current, "You do not currently have an open shipment.").Any());
-            Assert.Null(Box(app).OpenShipment);
+            Assert.Null(app.Box.OpenShipment);
             Assert.Null(Shipping.OpenShipment);
         }
 
         [Fact]
         public async Task EditingTheShipment_ChangesItsCarrierAndSameDay()
         {
-            await using var app = await SignIn(box => Open(box, Home, Option(2), 1));
+            await using var app = await AppHarness.SignInAsync(box => Open(box, Home, Option(2), 1));
             var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
 
             await TapOn<Label>(app, current, "Priority Mail");
@@ -227,14 +212,14 @@ namespace TorneVex.Tests
 
             await app.WaitForOutput("Shipment details updated.");
             await app.WaitUntil(() => Phone.Handset.CurrentPage is ForwardingPage && On<Label>(current, "UPS Ground").Any());
-            var shipment = Box(app).OpenShipment;
+            var shipment = app.Box.OpenShipment;
             Assert.Equal((Option(4), true), (shipment.CarrierOptionId, shipment.SameDay));
         }
 
         [Fact]
         public async Task FixingAnItemsCustomsDetails_SavesThem_AndTheItemNoLongerAsksForThem()
         {
-            await using var app = await SignIn(box => Open(box, Home, Option(2), 5));
+            await using var app = await AppHarness.SignInAsync(box => Open(box, Home, Option(2), 5));
             var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
 
             await TapOn<Button>(app, current, "Missing information !");
@@ -248,14 +233,14 @@ namespace TorneVex.Tests
             await app.TapInnerTab("Current Shipment");
             await app.WaitUntil(() => On<SwipeView>(current).Count() == 1);
             Assert.False(await app.OnMain(() => On<Button>(current, "Missing information !").Any()));
-            var item = Box(app).OpenShipment.Items.Single();
+            var item = app.Box.OpenShipment.Items.Single();
             Assert.Equal(("leather boots", 60m, InternationalContentsType.Merchandise), (item.Description, item.Value.Value, item.CustomsType));
         }
 
         [Fact]
         public async Task RemovingItems_TakesThemOut_AndTheLastOneRemovesTheShipment()
         {
-            await using var app = await SignIn(box => Open(box, Home, Option(2), 1, 14));
+            await using var app = await AppHarness.SignInAsync(box => Open(box, Home, Option(2), 1, 14));
             var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
             await app.WaitUntil(() => On<SwipeView>(current).Count() == 2);
 
@@ -264,32 +249,32 @@ namespace TorneVex.Tests
 
             await Remove(1);
             await app.WaitUntil(() => On<SwipeView>(current).Count() == 1);
-            Assert.Equal(Mail(14), Box(app).OpenShipment.Items.Single().MailItem.ID);
+            Assert.Equal(Mail(14), app.Box.OpenShipment.Items.Single().MailItem.ID);
 
             await Remove(14);
             await app.WaitUntil(() => On<Label>(current, "You do not currently have an open shipment.").Any());
-            Assert.Null(Box(app).OpenShipment);
+            Assert.Null(app.Box.OpenShipment);
             Assert.Null(Shipping.OpenShipment);
         }
 
         [Fact]
         public async Task ConsolidatingPackages_IsOfferedForSeveralPackages_AndSaved()
         {
-            await using var app = await SignIn(box => Open(box, Home, Option(2), 5, 18));
+            await using var app = await AppHarness.SignInAsync(box => Open(box, Home, Option(2), 5, 18));
             var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
 
             await app.WaitForText("Consolidate packages");
             var consolidate = await app.OnMain(() => On<CheckBox>(current).Single());
             Assert.False(consolidate.IsChecked);
             await app.Tap(consolidate);
-            await app.WaitUntil(() => Box(app).OpenShipment.ConsolidatePackages);
+            await app.WaitUntil(() => app.Box.OpenShipment.ConsolidatePackages);
         }
 
         [Fact]
         public async Task SubmittingTheShipment_ShowsTheDeliveryEstimate_AndTheInboxBannerGoes()
         {
-            await using var app = await SignIn(box => Open(box, Home, Option(2), 1));
-            var id = Box(app).OpenShipment.Id;
+            await using var app = await AppHarness.SignInAsync(box => Open(box, Home, Option(2), 1));
+            var id = app.Box.OpenShipment.Id;
             var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
 
             await TapOn<Button>(app, current, "Submit Shipment");
@@ -297,7 +282,7 @@ namespace TorneVex.Tests
             await app.WaitForText($"Shipment #{id} submitted.");
             // Priority Mail takes 1 to 3 days.
             await app.WaitUntil(() => On<Label>(submitted, "Estimated delivery").Any() && ShowsLabel(submitted, t => t.Contains(" - ")));
-            Assert.NotNull(Box(app).Shipments.Single(s => s.Id == id).Submitted);
+            Assert.NotNull(app.Box.Shipments.Single(s => s.Id == id).Submitted);
 
             await app.Tap("View shipment history");
             var history = await app.WaitForPage<ShipmentHistoryPage>();
@@ -311,7 +296,7 @@ namespace TorneVex.Tests
         public async Task History_ListsSubmittedShipments_AndUnsubmittingOneMakesItTheOpenShipment()
         {
             int id = 0;
-            await using var app = await SignIn(box => id = box.CreateShipment(new CreateShipmentModel
+            await using var app = await AppHarness.SignInAsync(box => id = box.CreateShipment(new CreateShipmentModel
             {
                 MailId = Mail(1), AddressId = Home, ForwardingOptionId = Option(2), SubmitShipment = true
             }).Id);
@@ -323,14 +308,14 @@ namespace TorneVex.Tests
             await TapOn<Button>(app, page, "Unsubmit");
 
             await app.WaitForPage<ForwardingPage>();
-            await app.WaitUntil(() => Box(app).OpenShipment?.Id == id && Shipping.OpenShipment?.Id == id);
+            await app.WaitUntil(() => app.Box.OpenShipment?.Id == id && Shipping.OpenShipment?.Id == id);
             await app.WaitUntil(() => !On<Label>(history, $"#{id}").Any());
         }
 
         [Fact]
         public async Task AShipmentsLabels_AreSaved_AndAnAcceptedShipmentCannotBeUnsubmitted()
         {
-            await using var app = await SignIn();
+            await using var app = await AppHarness.SignInAsync();
             var history = await ShowForwarding<ShipmentHistoryPage>(app, "History");
 
             await TapOn<Label>(app, history, "#1001");
@@ -343,7 +328,7 @@ namespace TorneVex.Tests
         [Fact]
         public async Task Addresses_AreListed_AndOneIsAddedEditedAndDeleted()
         {
-            await using var app = await SignIn();
+            await using var app = await AppHarness.SignInAsync();
             var addresses = await ShowForwarding<AddressesPage>(app, "Addresses");
             await app.WaitUntil(() => ShowsLabel(addresses, t => t.StartsWith("120 Main Street")) && ShowsLabel(addresses, t => t.StartsWith("45 King Street West")));
 
@@ -360,7 +345,7 @@ namespace TorneVex.Tests
             await TapOn<Button>(app, edit, "Create address");
             await app.WaitForPage<ForwardingPage>();
             await app.WaitUntil(() => ShowsLabel(addresses, t => t.StartsWith("9 Bay Street\nVancouver, BC, V6B 1A1\nCanada")));
-            Assert.Contains(Box(app).Addresses, a => a.Address1 == "9 Bay Street" && a.Country == "CA");
+            Assert.Contains(app.Box.Addresses, a => a.Address1 == "9 Bay Street" && a.Country == "CA");
 
             // Edit: left without saving, the address keeps its values and opens again.
             async Task<EditAddressPage> OpenHome()
@@ -380,20 +365,20 @@ namespace TorneVex.Tests
             await TapOn<Button>(app, edit, "Save address");
             await app.WaitForPage<ForwardingPage>();
             await app.WaitUntil(() => ShowsLabel(addresses, t => t.StartsWith("5 Oak Lane\nGary, IN, 46402")));
-            Assert.Equal(("Gary", "IN"), Box(app).Addresses.Where(a => a.id == Home).Select(a => (a.City, a.State)).Single());
+            Assert.Equal(("Gary", "IN"), app.Box.Addresses.Where(a => a.id == Home).Select(a => (a.City, a.State)).Single());
 
             // Delete, once confirmed.
             app.Answer("y");
             await app.Tap(await app.OnMain(() => On<SwipeItem>(addresses, "Delete").First(s => ((AddressViewModel)s.BindingContext).id == Toronto)));
             await app.WaitForOutput("Address deleted.");
             await app.WaitUntil(() => !ShowsLabel(addresses, t => t.StartsWith("45 King Street West")));
-            Assert.DoesNotContain(Box(app).Addresses, a => a.id == Toronto);
+            Assert.DoesNotContain(app.Box.Addresses, a => a.id == Toronto);
         }
 
         [Fact]
         public async Task AnAddressTheServiceRejects_ShowsItsMessage_AndStaysOnThePage()
         {
-            await using var app = await SignIn();
+            await using var app = await AppHarness.SignInAsync();
             var addresses = await ShowForwarding<AddressesPage>(app, "Addresses");
 
             await TapOn<Button>(app, addresses, "Create address");
@@ -404,20 +389,20 @@ namespace TorneVex.Tests
 
             await app.WaitForOutput("The address is not valid.\nInvalid zip code");
             Assert.Same(edit, await app.OnMain(() => Phone.Handset.CurrentPage));
-            Assert.Equal(2, Box(app).Addresses.Count);
+            Assert.Equal(2, app.Box.Addresses.Count);
         }
 
         [Fact]
         public async Task AShipmentTheServiceRefuses_ShowsWhy_AndStaysOpenUntilTheDetailsAreFixed()
         {
             // The letter went to Toronto without its customs details.
-            await using var app = await SignIn(box => box.UpdateShipment(Open(box, Home, Option(2), 1),
+            await using var app = await AppHarness.SignInAsync(box => box.UpdateShipment(Open(box, Home, Option(2), 1),
                 new UpdateShipmentModel { AddressId = Toronto, ForwardingOptionId = Option(7) }));
             var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
 
             await TapOn<Button>(app, current, "Submit Shipment");
             await app.WaitForOutput("Customs details are needed for Canada.");
-            Assert.Null(Box(app).OpenShipment.Submitted);
+            Assert.Null(app.Box.OpenShipment.Submitted);
             Assert.NotNull(Shipping.OpenShipment);
 
             await TapOn<Button>(app, current, "Missing information !");
@@ -431,7 +416,7 @@ namespace TorneVex.Tests
             await app.WaitForPage<ForwardingPage>();
             await TapOn<Button>(app, current, "Submit Shipment");
             await app.WaitForPage<ShipmentSubmittedPage>();
-            Assert.NotNull(Box(app).Shipments.Last().Submitted);
+            Assert.NotNull(app.Box.Shipments.Last().Submitted);
         }
 
         static ApiUserShipmentMailItem ShipItem(bool package) => new ApiUserShipmentMailItem
