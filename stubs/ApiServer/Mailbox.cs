@@ -597,16 +597,20 @@ namespace ApiServer
             return item;
         }
 
-        static void CheckCustoms(ApiUserAddress address, ApiUserShipmentMailItem item)
+        /// <summary>
+        /// At submit it asks no more than the app's rule for a complete item (ShipmentMailItem.NeedsDetails):
+        /// a value and a description; a contents type is asked when the details are entered.
+        /// </summary>
+        static void CheckCustoms(ApiUserAddress address, ApiUserShipmentMailItem item, bool submitting = false)
         {
             if (!address.RequiresCustoms)
                 return;
             var errors = new Dictionary<string, string[]>();
             if (string.IsNullOrWhiteSpace(item.Description))
                 errors["ItemDescription"] = new[] { "Describe the contents for customs." };
-            if (!(item.Value > 0))
+            if (submitting ? item.Value == null : !(item.Value > 0))
                 errors["ItemValue"] = new[] { "Enter the value of the contents for customs." };
-            if (item.CustomsType == InternationalContentsType.Invalid)
+            if (!submitting && item.CustomsType == InternationalContentsType.Invalid)
                 errors["ContentsType"] = new[] { "Choose the type of contents for customs." };
             if (errors.Count > 0)
                 throw new ApiError(400, "Customs details are needed for " + address.CountryDescription + ".", errors);
@@ -707,7 +711,7 @@ namespace ApiServer
         {
             if (shipment is ApiUserMailShipment mail)
                 foreach (var item in mail.Items)
-                    CheckCustoms(mail.Address, item);
+                    CheckCustoms(mail.Address, item, true);
             shipment.Submitted = DateTime.Now;
             return true;
         }

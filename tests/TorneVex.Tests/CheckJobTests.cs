@@ -221,6 +221,31 @@ namespace TorneVex.Tests
         }
 
         [Fact]
+        public async Task ACheckOnTheSecondAccountKeepsItAcrossAReloadAndIsUpdatedWithIt()
+        {
+            var savings = Guid.Parse("de000000-0000-0000-0000-000000000002");
+            await using var app = await AppHarness.SignInAsync(box =>
+            {
+                var check = Deposit(box, true).Items.Last();
+                check.UserDepositAccount = savings;
+                check.Account = box.DepositAccounts.Single(a => a.id == savings);
+            });
+            await ShowChecks(app, "Current Shipment");
+            await app.TapInnerTab("Accounts");
+            await app.TapInnerTab("Current Shipment");
+            await app.WaitUntil(() => AppHarness.Shown<CheckEditorControl>().Count() == 2);
+
+            Assert.Equal(new[] { "Checking", "Savings" }, (await app.FindAll<Picker>()).Select(p => ((UserDepositAccountEditor)p.SelectedItem)?.Nickname));
+            await Task.Delay(3100);
+            await app.OnMain(() => { SetText(AppHarness.Shown<CheckEditorControl>().Last().FindByName<Entry>("entryValue"), "80"); return true; });
+            await app.Tap("Update Checks");
+
+            await app.Find<Button>("Submit Shipment");
+            var updated = app.Box.OpenCheckShipment.Items.Last();
+            Assert.Equal((80m, savings), (updated.CheckValue, updated.UserDepositAccount));
+        }
+
+        [Fact]
         public async Task SwipeDeleteRemovesOneCheckFromTheOpenShipment()
         {
             await using var app = await ShowOpenDeposit();

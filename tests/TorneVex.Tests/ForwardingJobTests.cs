@@ -419,6 +419,23 @@ namespace TorneVex.Tests
             Assert.NotNull(app.Box.Shipments.Last().Submitted);
         }
 
+        [Fact]
+        public async Task AnItemThePageCountsComplete_IsAcceptedAtSubmit_WithoutAContentsType()
+        {
+            // Described at home, with no contents type; the shipment then goes to Toronto.
+            await using var app = await AppHarness.SignInAsync(box => box.UpdateShipment(box.CreateShipment(new CreateShipmentModel
+            {
+                MailId = Mail(6), AddressId = Home, ForwardingOptionId = Option(2), ItemDescription = "Garden tools", ItemValue = 55
+            }), new UpdateShipmentModel { AddressId = Toronto, ForwardingOptionId = Option(7) }));
+            var current = await ShowForwarding<CurrentShipmentPage>(app, "Current Shipment");
+            await app.WaitUntil(() => On<SwipeView>(current).Count() == 1);
+            Assert.False(await app.OnMain(() => On<Button>(current, "Missing information !").Any()));
+
+            await TapOn<Button>(app, current, "Submit Shipment");
+            await app.WaitForPage<ShipmentSubmittedPage>();
+            Assert.NotNull(app.Box.Shipments.Last().Submitted);
+        }
+
         static ApiUserShipmentMailItem ShipItem(bool package) => new ApiUserShipmentMailItem
         {
             MailItem = new UserApiMailItem { ID = Guid.NewGuid(), isPackage = package, Images = new(), Tasks = new(), RequestableTasks = new() }

@@ -172,6 +172,28 @@ namespace TorneVex.Tests
             Assert.Equal(new[] { "Bills", "Taxes" }, app.Box.Folders.Select(f => f.Name));
         }
 
+        [Fact]
+        public async Task Folders_DeletingAFolderTakesItsSubfoldersOffTheList()
+        {
+            await using var app = await SignIn();
+            await app.Tap(await app.OnMain(() => Shell.Current.CurrentPage.ToolbarItems[0]));
+            await app.WaitForPage<FoldersPage>();
+            await app.WaitForText("Utilities");
+
+            app.Answer("yes");
+            await app.Tap(await app.OnMain(() => RowAction("Bills", 0)));
+            await app.WaitForOutput("Bills deleted");
+            await app.WaitUntil(() => !AppHarness.Shown<Label>("Bills").Any());
+            Assert.Equal(new[] { "Inbox", "Holds", "Deleted", "Taxes" }, (await app.Texts()).Where(t => t.Length > 1 && t != "Folders"));
+
+            await app.Back();
+            await app.WaitForPage<InboxPage>();
+            await app.Tap(await app.OnMain(() => Shell.Current.CurrentPage.ToolbarItems[0]));
+            await app.WaitForPage<FoldersPage>();
+            await app.WaitForText("Taxes");
+            Assert.Equal(new[] { "Inbox", "Holds", "Deleted", "Taxes" }, (await app.Texts()).Where(t => t.Length > 1 && t != "Folders"));
+        }
+
         // The swipe action (0: delete, 1: rename) of a folder row.
         static Element RowAction(string folder, int index) => (Element)AppHarness.Shown<SwipeView>()
             .Single(s => ((FolderViewModel)s.BindingContext).Name == folder).RightItems[index];

@@ -29,7 +29,7 @@ namespace TorneVex.MobileApp.ViewModels
         UserDepositAccountEditor _SelectedAccount { get; set; }
         /// <summary>
         /// A picker clears its choice when its list arrives after it; the account is kept and shown
-        /// again.
+        /// again once the picker has filled its list.
         /// </summary>
         [JsonIgnore]
         public UserDepositAccountEditor SelectedAccount
@@ -44,8 +44,12 @@ namespace TorneVex.MobileApp.ViewModels
                 {
                     _SelectedAccount = value;
                     UserDepositAccount = value.id;
+                    OnPropertyChanged(nameof(SelectedAccount));
                 }
-                OnPropertyChanged(nameof(SelectedAccount));
+                else
+                {
+                    Device.BeginInvokeOnMainThread(() => OnPropertyChanged(nameof(SelectedAccount)));
+                }
             }
         }
 

@@ -15,6 +15,7 @@ namespace TorneVex.MobileApp.ViewModels
         }
 
         public Guid id { get; set; }
+        public Guid? ParentId { get; set; }
         public string Name { get; set; }
         public FolderTypes FolderType { get; set; }
 
@@ -39,6 +40,7 @@ namespace TorneVex.MobileApp.ViewModels
         public FolderViewModel(ApiFolder folder)
         {
             id = folder.id;
+            ParentId = folder.Parent?.id;
             Name = folder.Name;
             FolderType = FolderTypes.Normal;
         }

@@ -81,9 +81,14 @@ namespace TorneVex.MobileApp.ViewModels
                 OnPropertyChanged(nameof(FoldersFlattened));
         }
 
+        /// <summary>
+        /// Its subfolders go with it, as on the server.
+        /// </summary>
         public void RemoveFolder(FolderViewModel folder)
         {
             Folders.Remove(folder);
+            foreach (var subfolder in Folders.Where(m => m.ParentId == folder.id).ToList())
+                RemoveFolder(subfolder);
             OnPropertyChanged(nameof(FoldersFlattened));
         }
     }
