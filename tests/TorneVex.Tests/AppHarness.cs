@@ -10,6 +10,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Phone;
+using TorneVex.Models;
 using Xamarin.Forms;
 using Xunit;
 
@@ -171,6 +172,22 @@ namespace TorneVex.Tests
         public async Task Tap(string nameOrText) => await Tap(await Find<Element>(nameOrText));
 
         public Task Tap(Element element) => OnMain(() => { TapOn(element); return true; });
+
+        /// <summary>
+        /// Taps the task on the Request Action popup shown. Where the app asks first (the task's ConfirmationMessage,
+        /// e.g. Forward and Check Deposit after 3 pm and at weekends), the user answers OK; no answer is left waiting.
+        /// </summary>
+        public async Task TapTask(string task)
+        {
+            var shown = await Find<Element>(task);
+            await OnMain(() =>
+            {
+                Answer(((TaskRequest)shown.BindingContext).ConfirmationMessage == null ? new string[0] : new[] { "ok" });
+                TapOn(shown);
+                Answer();
+                return true;
+            });
+        }
 
         /// <summary>Taps the tab (of the tab bar shown) with the given title.</summary>
         public Task TapTab(string title) => OnMain(() =>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -61,7 +62,7 @@ namespace TorneVex.Tests
             await app.WaitUntil(() => AppHarness.Shown<Button>("Request Action").Any(b => (b.BindingContext as MailItem)?.ID == mailId));
             await app.Tap((await app.FindAll<Button>("Request Action")).First(b => ((MailItem)b.BindingContext).ID == mailId));
             await app.WaitForPage<RequestTaskPopupPage>();
-            await app.Tap("Check Deposit");
+            await app.TapTask("Check Deposit");
             var page = await app.WaitForPage<CheckImagesRequestPage>();
             var images = await app.OnMain(() => ((CheckImagesRequestViewModel)page.BindingContext).Images.ToList());
             foreach (var image in images.Skip(1))
@@ -72,6 +73,9 @@ namespace TorneVex.Tests
             }
             await app.Tap(await app.OnMain(() => AppHarness.Shown<Button>().Last()));
         }
+
+        // The accounts the pickers show, in their order (read on the main thread).
+        static IEnumerable<string> Accounts() => AppHarness.Shown<Picker>().Select(p => ((UserDepositAccountEditor)p.SelectedItem)?.Nickname);
 
         static void SetText(InputView input, string text) => ((IElementController)input).SetValueFromRenderer(InputView.TextProperty, text);
 
@@ -195,8 +199,9 @@ namespace TorneVex.Tests
             Assert.Contains("$" + open.EstimatedCost, texts);
             Assert.Contains(texts, t => t.Contains(open.Address.Address1));
             Assert.Equal(new[] { 1001m, 50m, 1002m, 75m }, (await app.FindAll<Entry>()).Select(e => decimal.Parse(e.Text)));
-            Assert.Equal(new[] { "Checking", "Checking" }, (await app.FindAll<Picker>()).Select(p => ((UserDepositAccountEditor)p.SelectedItem)?.Nickname));
-            Assert.Equal(2, (await app.FindAll<CheckEditorControl>()).Count(c => ((EditCheckViewModel)c.BindingContext).Image != null));
+            // A picker is shown its account, and an editor its image, after the checks appear.
+            await app.WaitUntil(() => Accounts().SequenceEqual(new[] { "Checking", "Checking" }));
+            await app.WaitUntil(() => AppHarness.Shown<CheckEditorControl>().Count(c => ((EditCheckViewModel)c.BindingContext).Image != null) == 2);
         }
 
         [Fact]
@@ -235,7 +240,7 @@ namespace TorneVex.Tests
             await app.TapInnerTab("Current Shipment");
             await app.WaitUntil(() => AppHarness.Shown<CheckEditorControl>().Count() == 2);
 
-            Assert.Equal(new[] { "Checking", "Savings" }, (await app.FindAll<Picker>()).Select(p => ((UserDepositAccountEditor)p.SelectedItem)?.Nickname));
+            await app.WaitUntil(() => Accounts().SequenceEqual(new[] { "Checking", "Savings" }));
             await Task.Delay(3100);
             await app.OnMain(() => { SetText(AppHarness.Shown<CheckEditorControl>().Last().FindByName<Entry>("entryValue"), "80"); return true; });
             await app.Tap("Update Checks");

@@ -47,7 +47,7 @@ namespace TorneVex.Tests
         {
             await TapOnCard(app, mail, "Request Action");
             await app.WaitForPage<RequestTaskPopupPage>();
-            await app.Tap("Forward");
+            await app.TapTask("Forward");
             return await app.WaitForPage<ForwardingRequestPage>();
         }
 

@@ -309,12 +309,16 @@ namespace TorneVex.Tests
         {
             await using var app = await SignIn();
 
-            await Request(app, "EN4410001", "Forward", "yes");
+            await TapInCard(app, "EN4410001", "Request Action");
+            await app.WaitForPage<RequestTaskPopupPage>();
+            await app.TapTask("Forward");
             await app.WaitForPage<ForwardingRequestPage>();
             await app.Back();
             await app.WaitForPage<InboxPage>();
 
-            await Request(app, "EN4410004", "Check Deposit", "yes");
+            await TapInCard(app, "EN4410004", "Request Action");
+            await app.WaitForPage<RequestTaskPopupPage>();
+            await app.TapTask("Check Deposit");
             await app.WaitForPage<CheckImagesRequestPage>();
             await app.Back();
             await app.WaitForPage<InboxPage>();
