@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -44,12 +45,12 @@ namespace TorneVex.MobileApp.Services
         /// </summary>
         static SemaphoreSlim semGetImage = new SemaphoreSlim(10);
         /// <summary>
-        /// Plain Dictionary with no lock; the check and add across awaits can download the same id
-        /// twice.
+        /// Loads finish on several threads at once, so the cache is a concurrent one; the check and
+        /// add across awaits can still download the same id twice.
         /// </summary>
-        public static Dictionary<Guid, ImageRecord> Images = new Dictionary<Guid, ImageRecord>();
+        public static ConcurrentDictionary<Guid, ImageRecord> Images = new ConcurrentDictionary<Guid, ImageRecord>();
 
-        static Dictionary<Guid, int> RetryCount = new Dictionary<Guid, int>();
+        static ConcurrentDictionary<Guid, int> RetryCount = new ConcurrentDictionary<Guid, int>();
 
         internal static async Task<ImageSource> GetImage(Guid imageId)
         {
@@ -74,7 +75,7 @@ namespace TorneVex.MobileApp.Services
                         // the entry just added.
                         if (Images.Count > MaxRecords)
                         {
-                            Images.Remove(Images.OrderBy(m => m.Value.LastUsed).FirstOrDefault().Key);
+                            Images.TryRemove(Images.OrderBy(m => m.Value.LastUsed).FirstOrDefault().Key, out _);
                         }
 
                         return Images[imageId].Source;
