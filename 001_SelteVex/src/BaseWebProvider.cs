@@ -137,11 +137,6 @@ namespace SelteVex
             public PostResponseV2(System.Net.HttpStatusCode code, string content)
             {
                 Code = code;
-                if (Code == System.Net.HttpStatusCode.OK)
-                {
-                    // Runs before Message and ModelState are set, so the handler sees only Code.
-                    OnPostResponseV2Success(this);
-                }
                 try
                 {
                     // A JSON body supplies Message and ModelState; if it fails to parse or has no
@@ -153,6 +148,11 @@ namespace SelteVex
                 catch
                 {
                     Message = content;
+                }
+                if (Code == System.Net.HttpStatusCode.OK)
+                {
+                    // Runs once Message and ModelState are set, so the handler sees the reply.
+                    OnPostResponseV2Success(this);
                 }
             }
 

@@ -26,20 +26,19 @@ namespace SelteVex
             }
             catch (Exception err)
             {
-                // Reads the body a second time as an ApiResponse to recover the server's error
-                // message.
-                ApiResponse serverResponse = await GetJsonFromContent<ApiResponse>(response.Content);
-
                 try
                 {
-                    InvokeOnApiError(serverResponse.Message);
+                    // Reads the body a second time as an ApiResponse to recover the server's error
+                    // message.
+                    ApiResponse serverResponse = await GetJsonFromContent<ApiResponse>(response.Content);
+                    InvokeOnApiError(serverResponse?.Message);
                 }
                 catch (RuntimeBinderException)
                 {
                     // Rethrows the original parse error instead of the binder error.
                     throw err;
                 }
-                catch (JsonSerializationException)
+                catch (JsonException)
                 {
                     throw err;
                 }

@@ -81,9 +81,9 @@ namespace SelteVex {
             PasscodeURI = uri;
 
             ClientName = clientName;
-            // Version parsing throws unless the text is numeric parts separated by dots, such as
-            // "1.2.3"; a product version with a suffix like "1.2.3-beta" fails here.
-            currentVersion = new Version(clientVersion);
+            // Version parsing takes numeric parts separated by dots, such as "1.2.3"; a suffix
+            // like "-beta" or "+build" on a product version is left out.
+            currentVersion = new Version(clientVersion.Split('-', '+')[0]);
         }
 
         /// <summary>
@@ -191,10 +191,11 @@ namespace SelteVex {
                         .Where(m => m.PropertyType == typeof(Guid[]) ||
                             m.PropertyType == typeof(String[])))
                 {
-                    // A property of either array type left null throws here, since only the scalar
-                    // properties are null-checked; each element becomes its own name=value pair,
-                    // so ["a","b"] on Ids gives Ids=a&Ids=b.
+                    // A property of either array type left null adds nothing; each element becomes
+                    // its own name=value pair, so ["a","b"] on Ids gives Ids=a&Ids=b.
                     Array items = (Array)v.GetValue(queryArgsStringGuidOrEnum);
+                    if (items == null)
+                        continue;
                     for (var i = 0; i < items.Length; ++i)
                     {
                         args.Add((items.GetValue(i) == null) ? "" : (String.Format("{0}={1}", WebUtility.UrlEncode(v.Name), WebUtility.UrlEncode(items.GetValue(i).ToString()))));
@@ -370,14 +371,13 @@ namespace SelteVex {
 
             if (loginResponse.auth.method == "password")
             {
-                // A server-given url is escaped as one segment by CombineURI, so any slashes in it
-                // reach the server as %2F.
+                // A server-given url is a path resolved against the host, its slashes kept.
                 var url = loginResponse.auth.url;
                 if (url == null)
                     url = "/login/password";
                 // The passcode endpoint is replaced per login, so later DoPasscode calls on this
                 // client go to the server-given URL rather than the constructor one.
-                PasscodeURI = CombineURI(HostURI, url);
+                PasscodeURI = new Uri(HostURI, url);
                 return await DoPasscode(user, pass, false);
             }
 

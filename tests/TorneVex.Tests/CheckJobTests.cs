@@ -345,11 +345,18 @@ namespace TorneVex.Tests
         }
 
         [Fact]
-        public async Task AnAccountIsDeletedAfterConfirmation()
+        public async Task AnAccountIsDeletedAfterConfirmation_ButNotOneTheOpenDepositUses()
         {
-            await using var app = await AppHarness.SignInAsync();
+            await using var app = await AppHarness.SignInAsync(box => Deposit(box, true));
             await ShowChecks(app, "Accounts");
             await app.WaitForText("Savings");
+            app.Answer("ok");
+            await app.Tap((await app.FindAll<SwipeItem>("Delete")).First(s => (s.BindingContext as UserDepositAccountViewModel)?.Nickname == "Checking"));
+
+            await app.WaitForOutput("[Alert] Error: This account is used by your open check shipment.");
+            Assert.DoesNotContain("Checking deleted", app.Output);
+            Assert.True(await app.OnMain(() => AppHarness.Shown<Label>("Checking").Any()));
+
             app.Answer("ok");
             await app.Tap((await app.FindAll<SwipeItem>("Delete")).Last());
 

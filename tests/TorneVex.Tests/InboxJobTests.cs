@@ -144,6 +144,21 @@ namespace TorneVex.Tests
             await OpenFolder(app, "Deleted");
             await app.WaitUntil(() => Barcodes().SequenceEqual(new[] { "EN4410009", "PK4410010" }));
             await OpenFolder(app, "Inbox");
+
+            // The name of a Hold task leads to the Holds folder.
+            await app.WaitUntil(() => InCard<Label>("EN4410007", "Hold").Any());
+            await app.Tap(await app.OnMain(() => InCard<Label>("EN4410007", "Hold").First()));
+            await app.WaitUntil(() => Shell.Current.CurrentPage.Title == "Holds" && Barcodes().SequenceEqual(new[] { "EN4410007", "PK4410008" }));
+        }
+
+        [Fact]
+        public void AMailItemCell_ShowsItsAgeAndLocation_OnceItIsBound()
+        {
+            var cell = new MailItemCell { Age = 3, Location = "Springfield" };
+
+            cell.BindingContext = new object();
+
+            Assert.Equal(new[] { "3", "Springfield" }, ((Layout<View>)cell.View).Children.Select(v => ((Label)v).Text));
         }
 
         [Fact]

@@ -38,11 +38,13 @@ namespace TorneVex.Tests
         public async Task Client_SendsQueryObjectAndIdAsOneEscapedSegment()
         {
             using var server = new OneShotServer();
-            var client = new Client("", "1.0", "Tests", server.BaseUrl, "api/v2");
+            // A product version may carry a pre-release or build suffix.
+            var client = new Client("", "1.0.0-beta+5", "Tests", server.BaseUrl, "api/v2");
             var compareID = Guid.NewGuid();
 
             var reply = server.Reply("{\"ok\":true}");
-            var result = await client.Get<JObject>("inbox/more", new { compareID, type = ItemType.New });
+            // An array property left null adds nothing to the query.
+            var result = await client.Get<JObject>("inbox/more", new { compareID, type = ItemType.New, MailId = (Guid[])null });
 
             Assert.Equal($"/api/v2/inbox%2Fmore?compareID={compareID}&type=New", (await reply).RawUrl);
             Assert.True(result.Value<bool>("ok"));
@@ -72,6 +74,21 @@ namespace TorneVex.Tests
             var afterLogOut = server.Reply("{}");
             await client.Get<JObject>("accountInfo");
             Assert.Null((await afterLogOut).Cookie);
+        }
+
+        [Fact]
+        public async Task Login_APasswordStepWithoutUrl_SendsThePasswordToTheDefaultPath()
+        {
+            using var server = new OneShotServer();
+            var client = new Client("", "1.0", "Tests", server.BaseUrl, "api/v2", "login", "login/passcode");
+
+            var first = server.Reply("{\"State\":0,\"auth\":{\"method\":\"password\"}}");
+            var login = client.DoLogin("user", "secret");
+            Assert.Equal("/api/v2/login", (await first).RawUrl);
+            var password = await server.Reply("{\"State\":2}");
+
+            Assert.Equal("/login/password", password.RawUrl);
+            Assert.True((await login).Success);
         }
 
         [Theory]

@@ -1,5 +1,7 @@
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using ElveRo;
 using TorneVex.MobileApp.Services;
 using TorneVex.MobileApp.Views;
 using Xamarin.Forms;
@@ -30,6 +32,10 @@ namespace TorneVex.Tests
             public SentCode(AppHarness app) => this.app = app;
             public override string ReadLine() => app.Store.SentCode(AppHarness.MfaUser);
         }
+
+        // The busy indicator MobileClient.OnLoading drives: shown by true, hidden by false.
+        static int busy;
+        static void CountBusy(bool loading) => Interlocked.Add(ref busy, loading ? 1 : -1);
 
         [Fact]
         public async Task Login_ShowsLoggingIn_ThenTheInbox_WithTheAccountAndShipmentsLoaded()
@@ -85,11 +91,21 @@ namespace TorneVex.Tests
         {
             await using var app = await AppHarness.StartAsync();
             ReadTheSentCode(app);
+            busy = 0;
+            MobileClient.OnLoading += CountBusy;
+            try
+            {
+                await SignIn(app, AppHarness.MfaUser, AppHarness.MfaPassword);
 
-            await SignIn(app, AppHarness.MfaUser, AppHarness.MfaPassword);
-
-            await app.WaitForPage<InboxPage>();
-            Assert.Contains("[Prompt] Multifactor Authentication: Enter the 6-digit code", app.Output);
+                await app.WaitForPage<InboxPage>();
+                Assert.Contains("[Prompt] Multifactor Authentication: Enter the 6-digit code", app.Output);
+                // Both the password and the code step hide the busy indicator again.
+                await app.WaitUntil(() => Volatile.Read(ref busy) == 0);
+            }
+            finally
+            {
+                MobileClient.OnLoading -= CountBusy;
+            }
         }
 
         [Fact]
@@ -167,11 +183,20 @@ namespace TorneVex.Tests
             await app.WaitForPage<LoginPage>();
             await new MobileApp.Util.Credentials().SaveCredentials(AppHarness.User, AppHarness.Password);
             await app.Server.StopAsync();
+            busy = 0;
+            MobileClient.OnLoading += CountBusy;
+            try
+            {
+                await SignIn(app, AppHarness.User, AppHarness.Password);
 
-            await SignIn(app, AppHarness.User, AppHarness.Password);
-
-            await app.WaitForOutput("[Alert] Connection Failed");
-            Assert.True((await new MobileApp.Util.Credentials().CheckForSavedCredentials()).Exists);
+                await app.WaitForOutput("[Alert] Connection Failed");
+                Assert.True((await new MobileApp.Util.Credentials().CheckForSavedCredentials()).Exists);
+                Assert.Equal(0, Volatile.Read(ref busy));
+            }
+            finally
+            {
+                MobileClient.OnLoading -= CountBusy;
+            }
         }
     }
 }

@@ -212,9 +212,9 @@ namespace ElveRo
         }
         #region login
         /// <summary>
-        /// Raises OnLoading(true) before signing in. Any exception from the sign-in call is turned
-        /// into a ConnectFailed response whose Message is "Network failure", so callers never see
-        /// the exception.
+        /// Raises OnLoading(true) before signing in and OnLoading(false) after. Any exception from
+        /// the sign-in call is turned into a ConnectFailed response whose Message is "Network
+        /// failure", so callers never see the exception.
         /// </summary>
         public static async Task<LogInResponse> TryLogin(string Username, string Password, Guid? mfa = null)
         {
@@ -232,6 +232,10 @@ namespace ElveRo
                     Message = "Network failure"
                 };
             }
+            finally
+            {
+                OnLoad(false);
+            }
         }
         /// <summary>
         /// The password argument is not sent; only the username, code and remember flag reach the
@@ -240,8 +244,15 @@ namespace ElveRo
         public static async Task<LogInResponse> TryPasscode(string Username, string Password, string code, bool remember)
         {
             OnLoad(true);
-            var result = await Client.DoPasscode(Username, code, remember);
-            return result;
+            try
+            {
+                var result = await Client.DoPasscode(Username, code, remember);
+                return result;
+            }
+            finally
+            {
+                OnLoad(false);
+            }
         }
         /// <summary>
         /// The username is sent under the field name accountId.

@@ -59,6 +59,7 @@ namespace TorneVex.MobileApp.Services
                 return Images[imageId].Source;
             }
 
+            var retry = false;
             if (await semGetImage.WaitAsync(10000))
             {
                 try
@@ -87,9 +88,7 @@ namespace TorneVex.MobileApp.Services
                     if (retries < 3)
                     {
                         RetryCount[imageId] = retries + 1;
-                        // Retries while still holding a slot, so each retry needs one more free
-                        // slot; the three retries can tie up four of the ten.
-                        return await GetImage(imageId);
+                        retry = true;
                     }
                 }
                 finally
@@ -97,6 +96,9 @@ namespace TorneVex.MobileApp.Services
                     semGetImage.Release();
                 }
             }
+            // Retries after giving its slot back, so failing loads don't tie up the slots.
+            if (retry)
+                return await GetImage(imageId);
 
             return null;
         }

@@ -93,8 +93,12 @@ namespace TorneVex.MobileApp.ViewModels
             GetMail();
         }
 
+        // Counts the list's reloads, so a next page asked for before one is dropped.
+        int mailLoads;
+
         public async Task GetMail()
         {
+            mailLoads++;
             IsRefreshing = true;
             // The list is cleared before the request, so it stays empty if the call fails.
             Items.Clear();
@@ -173,8 +177,9 @@ namespace TorneVex.MobileApp.ViewModels
             LoadingMore = true;
 
             // Paging continues from the id of the last shown item.
+            var load = mailLoads;
             var r = await ElveRo.MobileClient.GetMoreMail2(Items.Last().ID);
-            if (r.OK) 
+            if (r.OK && load == mailLoads) 
             {
                 AddItems(r.Content.Items);
                 CanLoadMore = r.Content.MoreToLoad;

@@ -146,7 +146,7 @@ namespace TorneVex.MobileApp.ViewModels
                     await Dialogs.AlertAsync(result.Message ?? "", "Invalid credentials", "OK");
                     break;
                 case LogInState.ERROR:
-                    await Dialogs.AlertAsync(result.State.ToString() ?? "", "Connection Failed", "OK");
+                    await Dialogs.AlertAsync(result.Message ?? "", "Connection Failed", "OK");
                     break;
             }
 

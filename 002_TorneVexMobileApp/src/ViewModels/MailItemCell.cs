@@ -59,9 +59,15 @@ namespace TorneVex.MobileApp.ViewModels
         private Label nameLabel;
         private Label ageLabel;
         private Label locationLabel;
+
+        public MailItemCell()
+        {
+            ageLabel = new Label();
+            locationLabel = new Label();
+            View = new StackLayout { Children = { ageLabel, locationLabel } };
+        }
         /// <summary>
-        /// Labels are filled only while a binding context is set; they are never assigned in this
-        /// class, so they must exist before the context changes.
+        /// Labels are filled only while a binding context is set.
         /// </summary>
         protected override void OnBindingContextChanged()
         {

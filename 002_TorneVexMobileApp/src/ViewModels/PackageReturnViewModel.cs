@@ -87,8 +87,8 @@ namespace TorneVex.MobileApp.ViewModels
                 {
                     fileStream.CopyTo(memStream);
                     // Camera shots are always images; a picked file counts as a PDF only when its
-                    // name contains ".pdf".
-                    IsImageFile = camera || (!result.FileName.Contains(".pdf"));
+                    // name contains ".pdf", in any case.
+                    IsImageFile = camera || (!result.FileName.ToLowerInvariant().Contains(".pdf"));
                     // Image bytes go through the HEIC-to-JPEG conversion; PDF bytes are stored
                     // unchanged.
                     LabelData =

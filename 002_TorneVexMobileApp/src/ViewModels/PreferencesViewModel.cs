@@ -31,13 +31,13 @@ namespace TorneVex.MobileApp.ViewModels
         {
             Loading = true;
             var response = await MobileClient.GetAccountInfo();
-            // On a failed response Loading stays true and Notifications remains null.
+            // On a failed response Notifications remains null.
             if (response.OK)
             {
                 Notifications = response.Content.NotificationSettings;
                 OnPropertyChanged(nameof(Notifications));
-                Loading = false;
             }
+            Loading = false;
         }
     }
 }

@@ -37,9 +37,9 @@ namespace TorneVex.MobileApp.ViewModels
                 if (Shipment.Address.RequiresCustoms || isPackage)
                 {
                     // The description must contain at least two space-separated words, for example
-                    // "cotton shirt".
+                    // "cotton shirt"; extra spaces don't count as words.
                     if (Value.HasValue && !String.IsNullOrEmpty(Description)
-                        && Description.Split(' ').Count() >= 2)
+                        && Description.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Count() >= 2)
                     {
                         // DHL also requires the country of manufacture.
                         if (Shipment.Carrier == ShippingCarrierType.DHL)

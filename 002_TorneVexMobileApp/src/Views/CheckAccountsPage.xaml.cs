@@ -52,8 +52,13 @@ namespace TorneVex.MobileApp.Views
                                                         +"Are you sure you want to delete this account?", "Delete", 
                     cancelToken: default))
             {
-                // The row is removed locally only after the server delete completes.
-                await ElveRo.MobileClient.DeleteAccount(new(){Id = account.id});
+                // The row is removed locally only after the server confirms the delete.
+                var response = await ElveRo.MobileClient.DeleteAccount(new(){Id = account.id});
+                if (!response.OK)
+                {
+                    await ElveRo.MobileClient.HandleErrorResponse(response.BadResponse);
+                    return;
+                }
                 UserDialogs.Instance.Toast(account.Nickname + " deleted", TimeSpan.FromSeconds(10));
                 Vibration.Vibrate(100);
                 _viewModel.RemoveAccount(account);

@@ -48,6 +48,8 @@ namespace TorneVex.MobileApp.Views
             {
                 await DependencyService.Get<IFileService>().SavePicture($"Check shipment #{Shipment.Id} labels.pdf", response.Content, ".pdf", "imagesFolder");
             }
+            else
+                await Connectivity.HandleErrorResponse(response.BadResponse);
         }
 
         async void OnImageTapped(object sender, EventArgs e)

@@ -55,7 +55,14 @@ namespace TorneVex.MobileApp.Views
         private async void Button_Delete_Clicked(object sender, EventArgs e)
         {
             _viewModel.IsBusy = true;
-            await MobileClient.DeleteCheckShipment();
+            var response = await MobileClient.DeleteCheckShipment();
+            if (!response.OK)
+            {
+                // A refused delete leaves the shipment as it is and shows why.
+                _viewModel.IsBusy = false;
+                await MobileClient.HandleErrorResponse(response.BadResponse);
+                return;
+            }
             // Listeners are notified before the local shipment is cleared, so the open shipment
             // still holds its old value while they handle the message.
             MessagingCenter.Send<ContentPage>(this, "checkShipmentDeleted");

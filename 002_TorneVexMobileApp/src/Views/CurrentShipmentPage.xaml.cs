@@ -98,8 +98,14 @@ namespace TorneVex.MobileApp.Views
         {
             viewModel.IsBusy = true;
 
-            // The delete result is not checked; local state is cleared regardless.
-            await MobileClient.DeleteShipment();
+            // A refused delete leaves the shipment as it is and shows why.
+            var response = await MobileClient.DeleteShipment();
+            if (!response.OK)
+            {
+                viewModel.IsBusy = false;
+                await MobileClient.HandleErrorResponse(response.BadResponse);
+                return;
+            }
 
             // Other pages listen for these messages to drop their shipment state and rebind their
             // item lists.

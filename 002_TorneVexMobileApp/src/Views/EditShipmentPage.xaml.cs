@@ -60,7 +60,7 @@ namespace TorneVex.MobileApp.Views
                     }
                  );
 
-                // On failure the page stays open with no message.
+                // On failure the page stays open and shows the server's message.
                 if (result.OK)
                 {
                     // The returned shipment replaces the cached one so that the previous page
@@ -69,6 +69,8 @@ namespace TorneVex.MobileApp.Views
                     Acr.UserDialogs.UserDialogs.Instance.Toast("Shipment details updated.");
                     await Shell.Current.GoToAsync("..");
                 }
+                else
+                    await MobileClient.HandleErrorResponse(result.BadResponse);
             }
             else
             {
@@ -87,6 +89,8 @@ namespace TorneVex.MobileApp.Views
                     Acr.UserDialogs.UserDialogs.Instance.Toast("Shipment details updated.");
                     await Shell.Current.GoToAsync("..");
                 }
+                else
+                    await MobileClient.HandleErrorResponse(result.BadResponse);
             }
         }
     }

@@ -52,17 +52,22 @@ namespace TorneVex.MobileApp.Views
             }
             else if (Mode == Modes.Moving)
             {
-                await MobileClient.MoveToFolder(new MoveToFolderRequest
+                var response = await MobileClient.MoveToFolder(new MoveToFolderRequest
                 {
                     itemType = TorneVex.Models.ItemType.Mail,
                     folderID = folder.id,
                     itemID = MovingMailId
                 });
-                // Sent after the move call returns, whatever its result, so listeners drop the
-                // item from their lists.
-                MessagingCenter.Send<ContentPage, Guid>(this, "removeItemById", MovingMailId);
+                // Sent once the server has moved the item, so listeners drop it from their lists;
+                // a refused move shows why and the item stays.
+                if (response.OK)
+                {
+                    MessagingCenter.Send<ContentPage, Guid>(this, "removeItemById", MovingMailId);
 
-                UserDialogs.Instance.Toast($"Item moved to {folder.Name}");
+                    UserDialogs.Instance.Toast($"Item moved to {folder.Name}");
+                }
+                else
+                    await MobileClient.HandleErrorResponse(response.BadResponse);
             }
             // Both modes end by popping back to the previous page, including after a move.
             await Shell.Current.GoToAsync("..");
@@ -112,11 +117,16 @@ namespace TorneVex.MobileApp.Views
 
             if (await UserDialogs.Instance.ConfirmAsync($"{folder.Name}{Environment.NewLine}{Environment.NewLine}Are you sure you want to delete this folder?", "Delete"))
             {
-                await MobileClient.DeleteFolder(folder.id);
+                var response = await MobileClient.DeleteFolder(folder.id);
+                if (!response.OK)
+                {
+                    await MobileClient.HandleErrorResponse(response.BadResponse);
+                    return;
+                }
                 UserDialogs.Instance.Toast($"{folder.Name} deleted", TimeSpan.FromSeconds(5));
                 Vibration.Vibrate(100);
 
-                // The folder is removed locally even though the delete result is not checked.
+                // The folder is removed locally once the server has deleted it.
                 viewModel.RemoveFolder(folder);
             }
         }

@@ -101,16 +101,22 @@ namespace TorneVex.MobileApp.Views
         private async void CollectionView_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // SelectionMode is Single, so the tapped entry is read from SelectedItem. This handler
-            // runs once per tap, and the popup is popped at the end, so the selection is not
-            // cleared here.
+            // runs once per tap, and the popup is popped at the end, so the selection is cleared
+            // only when a confirmation is declined; that clearing runs this handler with no entry.
             var taskRequest = (RequestableTask)collectionView.SelectedItem;
+            if (taskRequest == null)
+                return;
             // Only tasks that carry a ConfirmationMessage ask first. Declining returns before any
-            // UI change or request, leaving the list visible and the popup open.
+            // UI change or request, leaving the list visible and the popup open, and the same
+            // entry can be tapped again.
             if (!string.IsNullOrEmpty(taskRequest.ConfirmationMessage))
             {
                 if (!await UserDialogs.Instance.ConfirmAsync(taskRequest.ConfirmationMessage,
                                                             "Are you sure?"))
+                {
+                    collectionView.SelectedItem = null;
                     return;
+                }
 
             }
             // The list is hidden and an indicator is shown before the request starts. Forward
@@ -121,6 +127,7 @@ namespace TorneVex.MobileApp.Views
                 aiPostage.IsVisible = true;
             else
                 aiRequesting.IsVisible = true;
+            ElveRoClient.Response<bool> deleted = null;
             // This check comes before the Simple branch, so an oversized item asking for a scan
             // always gets the charge warning, even if that task is marked Simple. Declining sends
             // nothing but still closes the popup below. Rescan and Describe Contents count as
@@ -135,11 +142,11 @@ namespace TorneVex.MobileApp.Views
             }
             else if (taskRequest.TaskId == TaskNameId.Delete)
             {
-                await MobileClient.Delete(new MailRequest { MailId = taskRequest.IMail.ID });
+                deleted = await MobileClient.Delete(new MailRequest { MailId = taskRequest.IMail.ID });
             }
             else if (taskRequest.TaskId == TaskNameId.Undelete)
             {
-                await MobileClient.Undelete(new MailRequest { MailId = taskRequest.IMail.ID });
+                deleted = await MobileClient.Undelete(new MailRequest { MailId = taskRequest.IMail.ID });
             }
             else if (taskRequest.TaskId == TaskNameId.DescribeContents)
             {
@@ -186,6 +193,8 @@ namespace TorneVex.MobileApp.Views
                     }
 
                 }
+                else
+                    await MobileClient.HandleErrorResponse(rc.BadResponse);
                 
              
             }
@@ -219,13 +228,16 @@ namespace TorneVex.MobileApp.Views
                 await Shell.Current.GoToAsync(nameof(FoldersPage));
             }
             // Delete, undelete and permanent delete remove the item from the current list by ID
-            // through MessagingCenter. This message is sent whatever the server returned, because
-            // the calls above do not check a response.
+            // through MessagingCenter, once the server has taken the change; a refusal shows its
+            // message and the item stays.
             if ((taskRequest.TaskId == TaskNameId.Delete) ||
                 taskRequest.TaskId == TaskNameId.Undelete || taskRequest.TaskId == TaskNameId.Delete
                 )
             {
-                MessagingCenter.Send((ContentPage)this, "removeItemById", taskRequest.IMail.ID);
+                if (deleted.OK)
+                    MessagingCenter.Send((ContentPage)this, "removeItemById", taskRequest.IMail.ID);
+                else
+                    await MobileClient.HandleErrorResponse(deleted.BadResponse);
             }
             // Every path that gets past the first confirmation ends here, so the popup closes
             // after success, failure, decline or navigation.

@@ -52,6 +52,8 @@ namespace TorneVex.MobileApp.Views
                 var fileService = DependencyService.Get<IFileService>();
                 await fileService.SavePicture($"Shipment #{Shipment.Id} labels.pdf", response.Content, ".pdf", "imagesFolder");
             }
+            else
+                await MobileClient.HandleErrorResponse(response.BadResponse);
         }
     }
 }

@@ -133,13 +133,13 @@ namespace TorneVex.Models
             if (label != null)
             {
                 // A label overrides any indent passed in, so lines after the first line up with
-                // the end of the label.
+                // the end of the label; the first follows the label itself.
                 indent = label.Length;
             }
 
             string strIndent = (indent > 0) ? new string(' ', indent) : string.Empty;
 
-            strBld.Append(strIndent).AppendLine(Address1);
+            strBld.Append(label == null ? strIndent : string.Empty).AppendLine(Address1);
 
             if (!string.IsNullOrWhiteSpace(Address2))
             {

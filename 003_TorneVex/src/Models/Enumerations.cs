@@ -428,7 +428,7 @@ namespace TorneVex.Models
         SA = 718,
         [Description("Senegal"), Country("SEN", 686, true)]
         SN = 719,
-        [Description("Serbia"), Country("SRB", 381, true)]
+        [Description("Serbia"), Country("SRB", 688, true)]
         RS = 776,
         [Description("Seychelles"), Country("SYC", 690, true)]
         SC = 721,
@@ -546,7 +546,7 @@ namespace TorneVex.Models
         /// Taiwan is listed last although its value, 775, is lower than several earlier members.
         /// Declaration order is not value order.
         /// </summary>
-        [Description("Taiwan"), Country("TWN", 886, true)]
+        [Description("Taiwan"), Country("TWN", 158, true)]
         TW = 775
     }
 }

@@ -35,9 +35,8 @@ namespace TorneVex.Models.ServiceModels
                 return CompareTo(other.ToString());
             }
             
-            // Barcodes of different types are ordered by hash difference, which is neither stable
-            // nor overflow-safe for large hashes.
-            return GetHashCode() - other.GetHashCode();
+            // Barcodes of different types are ordered by hash, which is not stable between runs.
+            return GetHashCode().CompareTo(other.GetHashCode());
         }
 
         public virtual int CompareTo(string other)
@@ -96,8 +95,8 @@ namespace TorneVex.Models.ServiceModels
                 lSum += sValidChars.IndexOf(sValue[i]);
             }
             // Mod 43 maps the sum onto the 43 Code 39 characters, e.g. a sum of 45 gives index 2,
-            // "2".
-            return sValidChars[(int)(lSum % 43)];
+            // "2"; a negative sum is brought into the same range.
+            return sValidChars[(int)((lSum % 43 + 43) % 43)];
         }
 
     }

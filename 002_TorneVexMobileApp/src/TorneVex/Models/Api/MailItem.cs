@@ -147,9 +147,9 @@ namespace TorneVex.Models.Api
         public void PropertyChanges(string name) => OnPropertyChanged(name);
 
         /// <summary>
-        /// Rows of 22 with gaps of 10 between them; 3 tasks give 3*22 + 2*10 = 86.
+        /// Rows of 22 with gaps of 10 between them; 3 tasks give 3*22 + 2*10 = 86, and none 0.
         /// </summary>
-        public int TaskCollectionViewHeight { get => Tasks.Count() * 22 + (Tasks.Count() - 1) * 10;
+        public int TaskCollectionViewHeight { get => Math.Max(0, Tasks.Count() * 22 + (Tasks.Count() - 1) * 10);
         }
         public bool HasAnyTasks => Tasks.Any(); 
         /// <summary>
