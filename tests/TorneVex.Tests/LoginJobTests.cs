@@ -37,6 +37,21 @@ namespace TorneVex.Tests
         static int busy;
         static void CountBusy(bool loading) => Interlocked.Add(ref busy, loading ? 1 : -1);
 
+        // Runs the steps with the busy indicator counted from none.
+        static async Task CountingBusy(System.Func<Task> steps)
+        {
+            busy = 0;
+            MobileClient.OnLoading += CountBusy;
+            try
+            {
+                await steps();
+            }
+            finally
+            {
+                MobileClient.OnLoading -= CountBusy;
+            }
+        }
+
         [Fact]
         public async Task Login_ShowsLoggingIn_ThenTheInbox_WithTheAccountAndShipmentsLoaded()
         {
@@ -91,9 +106,7 @@ namespace TorneVex.Tests
         {
             await using var app = await AppHarness.StartAsync();
             ReadTheSentCode(app);
-            busy = 0;
-            MobileClient.OnLoading += CountBusy;
-            try
+            await CountingBusy(async () =>
             {
                 await SignIn(app, AppHarness.MfaUser, AppHarness.MfaPassword);
 
@@ -101,11 +114,7 @@ namespace TorneVex.Tests
                 Assert.Contains("[Prompt] Multifactor Authentication: Enter the 6-digit code", app.Output);
                 // Both the password and the code step hide the busy indicator again.
                 await app.WaitUntil(() => Volatile.Read(ref busy) == 0);
-            }
-            finally
-            {
-                MobileClient.OnLoading -= CountBusy;
-            }
+            });
         }
 
         [Fact]
@@ -183,20 +192,14 @@ namespace TorneVex.Tests
             await app.WaitForPage<LoginPage>();
             await new MobileApp.Util.Credentials().SaveCredentials(AppHarness.User, AppHarness.Password);
             await app.Server.StopAsync();
-            busy = 0;
-            MobileClient.OnLoading += CountBusy;
-            try
+            await CountingBusy(async () =>
             {
                 await SignIn(app, AppHarness.User, AppHarness.Password);
 
                 await app.WaitForOutput("[Alert] Connection Failed");
                 Assert.True((await new MobileApp.Util.Credentials().CheckForSavedCredentials()).Exists);
                 Assert.Equal(0, Volatile.Read(ref busy));
-            }
-            finally
-            {
-                MobileClient.OnLoading -= CountBusy;
-            }
+            });
         }
     }
 }
