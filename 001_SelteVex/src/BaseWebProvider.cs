@@ -97,9 +97,9 @@ namespace SelteVex
             /// <summary>
             /// Lets a PostResponse be used wherever a PostResult is expected.
             /// </summary>
-            public static implicit operator PostResult(PostResponse responce)
+            public static implicit operator PostResult(PostResponse response)
             {
-                return PostResult.FromPostResponse<T>(responce);
+                return PostResult.FromPostResponse<T>(response);
             }
         }
 
@@ -121,8 +121,7 @@ namespace SelteVex
                 // Every status is kept, not only success, and the body is read either way.
                 var code = response.StatusCode;
                 var content = await response.Content.ReadAsStringAsync();
-                var result = new PostResponseV2(code, content);
-                return result;
+                return new PostResponseV2(code, content);
             }
             catch(System.Exception ex)
             {

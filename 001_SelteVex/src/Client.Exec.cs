@@ -7,22 +7,18 @@ namespace SelteVex
 {
     public partial class Client
     {
-#pragma warning disable IDE1006 // Naming Styles
         /// <summary>
         /// Overload with no content: always sends the request as a GET.
         /// </summary>
         public async Task<T> Exec<T>(string id, dynamic queryArgsStringGuidOrEnum)
-#pragma warning restore IDE1006 // Naming Styles
         {
             return await Exec<T>(id, queryArgsStringGuidOrEnum, HttpMethod.GET);
         }
 
-#pragma warning disable IDE1006 // Naming Styles
         /// <summary>
         /// Overload with content: always sends the request as a POST carrying that content.
         /// </summary>
         public async Task<T> Exec<T>(string id, dynamic queryArgsStringGuidOrEnum, dynamic content)
-#pragma warning restore IDE1006 // Naming Styles
         {
             return await Exec<T>(id, queryArgsStringGuidOrEnum, HttpMethod.POST, content);
         }

@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using TorneVex.TypesUser;
-using static SelteVex.Client;
 
 namespace SelteVex
 {
@@ -20,9 +19,7 @@ namespace SelteVex
                 // Action is appended to MethodURI, unlike the overload below, which posts to
                 // MethodURI itself.
                 var uri = CombineURI(MethodURI, action);
-                var resp = await PostJsonWithAuth(httpClient, uri, json);
-
-                return resp;
+                return await PostJsonWithAuth(httpClient, uri, json);
             }
         }
 
@@ -30,9 +27,7 @@ namespace SelteVex
         {
             using (HttpClient httpClient = CreateHttpJsonMediaClientWithAuth())
             {
-                var resp = await PostJsonWithAuth(httpClient, MethodURI, json);
-
-                return resp;
+                return await PostJsonWithAuth(httpClient, MethodURI, json);
             }
         }
 

@@ -172,12 +172,10 @@ namespace SelteVex {
 
             if (queryArgsStringGuidOrEnum != null)
             {
-                object queryArgsConvert = queryArgsStringGuidOrEnum;
-                    
                 // Only properties of these scalar types become query pairs; other types are
                 // skipped without error. A null value yields an empty string, which still adds a
                 // separator, so { A = null, B = 1 } gives "?&B=1".
-                List<String> args = queryArgsConvert.GetType().GetProperties()
+                List<String> args = queryArgsStringGuidOrEnum.GetType().GetProperties()
                         .Where(m => m.PropertyType == typeof(String) ||
                             m.PropertyType == typeof(Int32) ||
                             m.PropertyType == typeof(Decimal) ||
@@ -185,9 +183,9 @@ namespace SelteVex {
                             m.PropertyType == typeof(Guid) ||
                             m.PropertyType == typeof(Guid?) ||
                             typeof(Enum).GetTypeInfo().IsAssignableFrom(m.PropertyType.GetTypeInfo())
-                        ).Select(m => (m.GetValue(queryArgsConvert, null) == null) ? "" : String.Format("{0}={1}", WebUtility.UrlEncode(m.Name), WebUtility.UrlEncode(m.GetValue(queryArgsConvert, null).ToString()))).ToList<String>();
+                        ).Select(m => (m.GetValue(queryArgsStringGuidOrEnum, null) == null) ? "" : String.Format("{0}={1}", WebUtility.UrlEncode(m.Name), WebUtility.UrlEncode(m.GetValue(queryArgsStringGuidOrEnum, null).ToString()))).ToList<String>();
 
-                foreach (var v in queryArgsConvert.GetType().GetProperties()
+                foreach (var v in queryArgsStringGuidOrEnum.GetType().GetProperties()
                         .Where(m => m.PropertyType == typeof(Guid[]) ||
                             m.PropertyType == typeof(String[])))
                 {
