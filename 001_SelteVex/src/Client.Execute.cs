@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using System;
-using System.Data.SqlTypes;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
@@ -49,13 +48,13 @@ namespace SelteVex
                     // The loop runs at most five times: retryCount is tested before incrementing,
                     // so the sixth check fails. It also stops once the handler reports the request
                     // handled, or a response is no longer Unauthorized.
-                    while (result != null && result.StatusCode == System.Net.HttpStatusCode.Unauthorized && !handled && retryCount++ < 5) {
-                        handled = InvokeOnAuthRequest(out var username, out var password, out var backup_identifier);
+                    while (result != null && result.StatusCode == System.Net.HttpStatusCode.Unauthorized && !handled && retryCount++ < MaxAuthAttempts) {
+                        handled = InvokeOnAuthRequest(out var username, out var password, out var mfa);
                         // A true result from InvokeOnAuthRequest means the host dealt with the
                         // refusal itself, so no login is tried and the Unauthorized response is
                         // returned as is.
                         if (!handled) {
-                            var logInResponse = await DoLogin(username, password, backup_identifier);
+                            var logInResponse = await DoLogin(username, password, mfa);
                             switch (logInResponse.State) {
                                 case TorneVex.Types.Models.Api.LogInState.LoggedIn:
                                     // The old client carries the stale credentials; a fresh client
