@@ -85,15 +85,15 @@ namespace TorneVex.MobileApp.Converters
         {
             var flags = BindingFlags.Instance | BindingFlags.NonPublic;
 
-            var jsonSerilizerType = serializer.GetType();
-            var getInternalSerializer = jsonSerilizerType
+            var jsonSerializerType = serializer.GetType();
+            var getInternalSerializer = jsonSerializerType
                                                 .GetMethod("GetInternalSerializer", flags);
 
-            var jsonSerilizer = getInternalSerializer?.Invoke(serializer, null);
+            var internalSerializer = getInternalSerializer?.Invoke(serializer, null);
 
-            var serilizeStackField = jsonSerilizer?.GetType().GetField("_serializeStack", flags);
+            var serializeStackField = internalSerializer?.GetType().GetField("_serializeStack", flags);
 
-            var stack = serilizeStackField?.GetValue(jsonSerilizer) as List<object>;
+            var stack = serializeStackField?.GetValue(internalSerializer) as List<object>;
 
             MailItem mail = null;
 
