@@ -100,8 +100,8 @@ namespace ElveRo
         {
             HttpResponseMessage httpResponse = await this.ExecHttpResponse(id, queryArgsStringGuidOrEnum, HttpMethod.POST, model).ConfigureAwait(false);
             var status = httpResponse.StatusCode;
-            var c = await httpResponse.Content.ReadAsStringAsync().ConfigureAwait(false);
-            return new Response<T>(status, c);
+            var content = await httpResponse.Content.ReadAsStringAsync().ConfigureAwait(false);
+            return new Response<T>(status, content);
         }
     }
 }

@@ -65,9 +65,9 @@ namespace TorneVex.MobileApp.ViewModels
                 // Envelope images first, then by Order.
                 foreach (var image in Mail.MailImages.OrderBy(m => !m.isEnvelope).ThenBy(m => m.Order))
                 {
-                    var b = await ImageService.GetImage(image.ID);
+                    var source = await ImageService.GetImage(image.ID);
 
-                    ImageSources.Add(new ImageGalleryImage() { Image = b, Id = image.ID });
+                    ImageSources.Add(new ImageGalleryImage() { Image = source, Id = image.ID });
 
                     // Selects the first image once it loads, so the viewer has content before the
                     // rest arrive.
