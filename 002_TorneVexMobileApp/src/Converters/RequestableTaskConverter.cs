@@ -58,9 +58,7 @@ namespace TorneVex.MobileApp.Converters
                 {
                     var jsonObject = JToken.Load(reader);
 
-                    var task = ConvertJsonObject(jsonObject, serializer);
-
-                    return task;
+                    return ConvertJsonObject(jsonObject, serializer);
                 }
             }
             catch (InvalidOperationException)

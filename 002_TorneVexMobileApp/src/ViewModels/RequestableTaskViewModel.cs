@@ -45,8 +45,7 @@ namespace TorneVex.MobileApp.ViewModels
 
         private async Task GetImage()
         {
-            ImageSource imgSource = await ImageService.GetImage(Mail.EnvelopeImageId.Value);
-            EnvelopeImage = imgSource;
+            EnvelopeImage = await ImageService.GetImage(Mail.EnvelopeImageId.Value);
         }
     }
 }
