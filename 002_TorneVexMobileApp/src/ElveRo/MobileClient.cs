@@ -85,8 +85,7 @@ namespace ElveRo
 
             // The anonymous object supplies the query values; its property names become the
             // parameter names the service reads.
-            var result = await Client.MobileGet<ApiMailItemsResponse>("inbox/more", new { compareID, type = ItemType.New });
-            return result;
+            return await Client.MobileGet<ApiMailItemsResponse>("inbox/more", new { compareID, type = ItemType.New });
         }
         public static async Task<ElveRoClient.Response<ApiMailItemsResponse>> GetDeleted2()
         {
@@ -108,12 +107,11 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<MailItem>> RequestTask2(TaskRequest request)
         {
-            var result = await Client.MobilePost<MailItem>("task/create", model: new TaskRequestModel()
+            return await Client.MobilePost<MailItem>("task/create", model: new TaskRequestModel()
             {
                 MailId = request.IMail.ID,
                 TaskType = request.TaskId
             });
-            return result;
         }
 
         /// <summary>
@@ -121,29 +119,25 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<MailItem>> RequestTaskWithNotes2(TaskRequest request, string Notes)
         {
-            var result = await Client.MobilePost<MailItem>("task/createwithnotes", model: new TaskRequestWithNotesModel()
+            return await Client.MobilePost<MailItem>("task/createwithnotes", model: new TaskRequestWithNotesModel()
             {
                 MailId = request.IMail.ID,
                 TaskType = request.TaskId,
                 Notes = Notes
             });
-            return result;
         }
         public static async Task<ElveRoClient.Response<MailItem>> RequestRescan(RescanRequestModel request)
         {
-            var result = await Client.MobilePost<MailItem>("task/rescan", model: request);
-            return result;
+            return await Client.MobilePost<MailItem>("task/rescan", model: request);
         }
 
         public static async Task<ElveRoClient.Response<UserApiMailItem>> RequestPackageReturn(PackageReturnRequestModel request)
         {
-            var result = await Client.MobilePost<UserApiMailItem>("task/packagereturn", model: request);
-            return result;
+            return await Client.MobilePost<UserApiMailItem>("task/packagereturn", model: request);
         }
         public static async Task<ElveRoClient.Response<MailItem>> CancelTask2(TaskCancelModel model)
         {
-            var result = await Client.MobilePost<MailItem>("task/cancel", model: model);
-            return result;
+            return await Client.MobilePost<MailItem>("task/cancel", model: model);
         }
         public static async Task<ElveRoClient.Response<ApiMailFolders>> GetMailFolders2()
         {
@@ -192,8 +186,7 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<MailItem>> SetCheckImages(CheckImagesRequest request)
         {
-            var result = await Client.MobilePost<MailItem>("checks/images", model: request);
-            return result;
+            return await Client.MobilePost<MailItem>("checks/images", model: request);
         }
 
         /// <summary>
@@ -246,8 +239,7 @@ namespace ElveRo
             OnLoad(true);
             try
             {
-                var result = await Client.DoPasscode(Username, code, remember);
-                return result;
+                return await Client.DoPasscode(Username, code, remember);
             }
             finally
             {
@@ -289,8 +281,7 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<ApiItemsResponse>> GetMoreMail(Guid compareID)
         {
-            var result = await Client.MobileGet<ApiItemsResponse>("inbox/more", new { compareID, type = ItemType.New });
-            return result;
+            return await Client.MobileGet<ApiItemsResponse>("inbox/more", new { compareID, type = ItemType.New });
         }
 
         public static async Task<ElveRoClient.Response<ApiItemsResponse>> GetDeleted()
@@ -311,8 +302,7 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<ImageResponse>> GetImage(Guid id)
         {
-            var result = await Client.MobileGet<ImageResponse>("image", new { id });
-            return result;
+            return await Client.MobileGet<ImageResponse>("image", new { id });
         }
 
         /// <summary>
@@ -321,29 +311,26 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<UserApiMailItem>> RequestTask(TaskRequest request)
         {
-            var result = await Client.MobilePost<UserApiMailItem>("task/create", model: new TaskRequestModel()
+            return await Client.MobilePost<UserApiMailItem>("task/create", model: new TaskRequestModel()
             {
                 MailId = request.IMail.ID,
                 TaskType = request.TaskId
             });
-            return result;
         }
 
         public static async Task<ElveRoClient.Response<UserApiMailItem>> RequestTaskWithNotes(TaskRequest request, string Notes)
         {
-            var result = await Client.MobilePost<UserApiMailItem>("task/createwithnotes", model: new TaskRequestWithNotesModel()
+            return await Client.MobilePost<UserApiMailItem>("task/createwithnotes", model: new TaskRequestWithNotesModel()
             {
                 MailId = request.IMail.ID,
                 TaskType = request.TaskId,
                 Notes = Notes
             });
-            return result;
         }
 
         public static async Task<ElveRoClient.Response<UserApiMailItem>> CancelTask(TaskCancelModel model)
         {
-            var result = await Client.MobilePost<UserApiMailItem>("task/cancel", model: model);
-            return result;
+            return await Client.MobilePost<UserApiMailItem>("task/cancel", model: model);
         }
 
         /// <summary>
@@ -352,15 +339,11 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<bool>> Delete(MailRequest request)
         {
-            var result = await Client.MobilePost<bool>("inbox/delete", null, request);
-
-            return result;
+            return await Client.MobilePost<bool>("inbox/delete", null, request);
         }
         public static async Task<ElveRoClient.Response<bool>> Undelete(MailRequest request)
         {
-            var result = await Client.MobilePost<bool>("inbox/undelete", null, request);
-
-            return result;
+            return await Client.MobilePost<bool>("inbox/undelete", null, request);
         }
 
         public static async Task<ElveRoClient.Response<ApiMailFolders>> GetMailFolders()
@@ -385,26 +368,22 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<AddressUpdated>> AddAddress(AddressEdit edit)
         {
-            var result = await Client.MobilePost<AddressUpdated>("address/add", null, edit);
-            return result;
+            return await Client.MobilePost<AddressUpdated>("address/add", null, edit);
         }
         /// <summary>
         /// Both overloads post to the same edit endpoint; only the body type differs.
         /// </summary>
         public static async Task<ElveRoClient.Response<AddressUpdated>> EditAddress(ApiUserAddress edit)
         {
-            var result = await Client.MobilePost<AddressUpdated>("address/edit", null, edit);
-            return result;
+            return await Client.MobilePost<AddressUpdated>("address/edit", null, edit);
         }
         public static async Task<ElveRoClient.Response<AddressUpdated>> EditAddress(AddressEdit edit)
         {
-            var result = await Client.MobilePost<AddressUpdated>("address/edit", null, edit);
-            return result;
+            return await Client.MobilePost<AddressUpdated>("address/edit", null, edit);
         }
         public static async Task<ElveRoClient.Response<bool>> DeleteAddress(AddressDeleteRequest request)
         {
-            var result = await Client.MobilePost<bool>("address/delete", null, request);
-            return result;
+            return await Client.MobilePost<bool>("address/delete", null, request);
         }
         public static async Task<ElveRoClient.Response<AddressOptions>> GetAddressOptions()
         {
@@ -495,52 +474,44 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<ApiUserMailShipment>> CreateShipment(CreateShipmentModel model)
         {
-            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/create", model: model);
-            return result;
+            return await Client.MobilePost<ApiUserMailShipment>("shipments/create", model: model);
         }
         public static async Task<ElveRoClient.Response<ApiUserMailShipment>> UpdateShipment(UpdateShipmentModel model)
         {
-            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/update", model: model);
-            return result;
+            return await Client.MobilePost<ApiUserMailShipment>("shipments/update", model: model);
         }
 
         public static async Task<ElveRoClient.Response<ApiUserShipmentMailItem>> AddToShipment(AddToShipmentModel model)
         {
-            var result = await Client.MobilePost<ApiUserShipmentMailItem>("shipments/add", model: model);
-            return result;
+            return await Client.MobilePost<ApiUserShipmentMailItem>("shipments/add", model: model);
         }
 
         public static async Task<ElveRoClient.Response<UserApiMailItem>> RemoveFromShipment(Guid MailId, int ShipmentId)
         {
-            var result = await Client.MobilePost<UserApiMailItem>("shipments/remove", model: new { MailId, ShipmentId });
-            return result;
+            return await Client.MobilePost<UserApiMailItem>("shipments/remove", model: new { MailId, ShipmentId });
         }
 
         public static async Task<ElveRoClient.Response<ApiUserShipmentMailItem>> UpdateShipmentItem(UpdateShipmentItemModel model)
         {
-            var result = await Client.MobilePost<ApiUserShipmentMailItem>("shipments/updateitem", model: model);
-            return result;
+            return await Client.MobilePost<ApiUserShipmentMailItem>("shipments/updateitem", model: model);
         }
 
         public static async Task<ElveRoClient.Response<ApiUserMailShipment>> SetShipmentConsolidate(ConsolidateShipmentModel model)
         {
-            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/consolidate", model: model);
-            return result;
+            return await Client.MobilePost<ApiUserMailShipment>("shipments/consolidate", model: model);
         }
 
         public static async Task<ElveRoClient.Response<bool>> SubmitShipment(int ShipmentId)
         {
-            var result = await Client.MobilePost<bool>("shipments/submit", model: new { ShipmentId });
-            return result;
+            return await Client.MobilePost<bool>("shipments/submit", model: new { ShipmentId });
         }
 
         public static async Task<ElveRoClient.Response<ApiUserMailShipment>> UnsubmitShipment(int ShipmentId)
         {
-            var result = await Client.MobilePost<ApiUserMailShipment>("shipments/unsubmit", model: new ShipmentOwnershipModel()
+            return await Client.MobilePost<ApiUserMailShipment>("shipments/unsubmit", model: new ShipmentOwnershipModel()
             {
                 Id = ShipmentId
             });
-            return result;
         }
 
         /// <summary>
@@ -548,8 +519,7 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<bool>> DeleteShipment()
         {
-            var result = await Client.MobilePost<bool>("shipments/delete", model: null);
-            return result;
+            return await Client.MobilePost<bool>("shipments/delete", model: null);
         }
 
         /// <summary>
@@ -557,15 +527,12 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<ApiUserMailShipment>> GetOpenShipment()
         {
-            var response = await Client.MobileGet<ApiUserMailShipment>("shipments");
-            return response;
+            return await Client.MobileGet<ApiUserMailShipment>("shipments");
         }
 
         public static async Task<ElveRoClient.Response<List<ApiUserMailShipment>>> GetShipmentHistory()
         {
-            var response = await Client.MobileGet<List<ApiUserMailShipment>>("shipments/history");
-
-            return response;
+            return await Client.MobileGet<List<ApiUserMailShipment>>("shipments/history");
         }
         #endregion
 
@@ -573,29 +540,25 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<ApiFolder>> CreateFolder(FolderCreateRequest request)
         {
-            var response = await Client.MobilePost<ApiFolder>("folders/create", model: request);
-            return response;
+            return await Client.MobilePost<ApiFolder>("folders/create", model: request);
         }
 
         public static async Task<ElveRoClient.Response<bool>> DeleteFolder(Guid id)
         {
-            var response = await Client.MobilePost<bool>("folders/delete", model: new FolderDeleteRequest()
+            return await Client.MobilePost<bool>("folders/delete", model: new FolderDeleteRequest()
             {
                 id = id
             });
-            return response;
         }
 
         public static async Task<ElveRoClient.Response<ApiFolder>> RenameFolder(FolderRenameRequest request)
         {
-            var response = await Client.MobilePost<ApiFolder>("folders/rename", model: request);
-            return response;
+            return await Client.MobilePost<ApiFolder>("folders/rename", model: request);
         }
 
         public static async Task<ElveRoClient.Response<bool>> MoveToFolder(MoveToFolderRequest request)
         {
-            var response = await Client.MobilePost<bool>("inbox/move", null, request);
-            return response;
+            return await Client.MobilePost<bool>("inbox/move", null, request);
         }
 
         #endregion
@@ -663,11 +626,10 @@ namespace ElveRo
 
         public static async Task<ElveRoClient.Response<ApiUserCheckShipment>> UnsubmitCheckShipment(int ShipmentId)
         {
-            var result = await Client.MobilePost<ApiUserCheckShipment>("checks/unsubmit", model: new ShipmentOwnershipModel()
+            return await Client.MobilePost<ApiUserCheckShipment>("checks/unsubmit", model: new ShipmentOwnershipModel()
             {
                 Id = ShipmentId
             });
-            return result;
         }
         #endregion
 
@@ -676,12 +638,12 @@ namespace ElveRo
         /// </summary>
         public static async Task DeviceAdd(DeviceAddRequest request)
         {
-            var result = await Client.MobilePost<HttpResponseMessage>("device/add", model: request);
+            await Client.MobilePost<HttpResponseMessage>("device/add", model: request);
 
         }
         public static async Task DeviceRemove(DeviceRemoveRequest request)
         {
-            var result = await Client.MobilePost<HttpResponseMessage>("device/remove", model: request);
+            await Client.MobilePost<HttpResponseMessage>("device/remove", model: request);
         }
 
         /// <summary>
@@ -690,12 +652,11 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<string>> ShareToEmail(Guid docId, string email)
         {
-            var result = await Client.MobilePost<string>("pdf/email", model: new ShareToEmail()
+            return await Client.MobilePost<string>("pdf/email", model: new ShareToEmail()
             {
                 docId = docId,
                 Email = email
             });
-            return result;
         }
 
         /// <summary>
@@ -703,12 +664,11 @@ namespace ElveRo
         /// </summary>
         public static async Task<ElveRoClient.Response<IntegrationUploadResponse>> ShareToIntegration(Guid docId, IntegrationType integration)
         {
-            var result = await Client.MobilePost<IntegrationUploadResponse>("pdf/integration", model: new ShareToIntegration()
+            return await Client.MobilePost<IntegrationUploadResponse>("pdf/integration", model: new ShareToIntegration()
             {
                 docId = docId,
                 Integration = integration
             });
-            return result;
         }
 
         public static async Task<byte[]> GetAvatar(string email)
