@@ -23,16 +23,16 @@ namespace TorneVex.Models
         [Required, DisplayName("Address"), StringLength(50, MinimumLength = MinAddrLen)]
         public virtual string Address1 { get; set; }
 
-        [DisplayName("Address 2"), StringLength(50)]
+        [DisplayName("Address 2"), StringLength(MaxStrLen)]
         public virtual string Address2 { get; set; }
 
         [Required, DisplayName("City/Town"), StringLength(50, MinimumLength = MinCityLen)]
         public virtual string City { get; set; }
 
-        [Required, StringLength(50, MinimumLength = MinStateLen)]
+        [Required, StringLength(MaxStrLen, MinimumLength = MinStateLen)]
         public virtual string State { get; set; }
 
-        [Required, DisplayName("Zip Code"), StringLength(50, MinimumLength = MinZipLength)]
+        [Required, DisplayName("Zip Code"), StringLength(MaxStrLen, MinimumLength = MinZipLength)]
         public virtual string Zip { get; set; }
 
         [Required]
