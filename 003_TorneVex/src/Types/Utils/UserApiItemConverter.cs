@@ -70,7 +70,7 @@ namespace TorneVex.Types.Utils
             TorneVex.Models.Api.IUserApiUserItem uai;
             // Only Type 1 maps to a mail item; a missing Type field throws on the null token and
             // other values return null.
-            if(jsonObject["Type"].Value<int>() == 1)
+            if(jsonObject["Type"].Value<int>() == (int)TorneVex.Models.ItemType.Mail)
             {
                 uai = new TorneVex.Models.Api.UserApiMailItem();
             }
