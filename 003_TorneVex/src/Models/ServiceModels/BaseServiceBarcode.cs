@@ -177,7 +177,7 @@ namespace TorneVex.Models.ServiceModels
                 if (parts.Length == 2)
                 {
                     string strDate = parts[0];
-                    string strID2 = parts[1];
+                    string strDailyId = parts[1];
 
                     // "M-dd-yy" accepts one or two month digits but needs two day digits; en-US
                     // fixes how the two-digit year is read.
@@ -186,7 +186,7 @@ namespace TorneVex.Models.ServiceModels
                             enUS, 
                             DateTimeStyles.None, 
                             out DateTime dt) &&
-                            int.TryParse(strID2, 
+                            int.TryParse(strDailyId, 
                             out int dailyId2))
                     {
                         date = dt;

@@ -36,9 +36,9 @@ namespace TorneVex.Types.Utils
                 {
                     // Each array element must be an object; a non-object element throws during the
                     // cast and the whole call returns null.
-                    JArray jsonObject = JArray.Load(reader);
+                    JArray jsonArray = JArray.Load(reader);
                     List<TorneVex.Models.Api.IUserApiUserItem> list = new List<TorneVex.Models.Api.IUserApiUserItem>();
-                    foreach(JObject obj in jsonObject)
+                    foreach(JObject obj in jsonArray)
                     {
                         // Items of unknown Type are added as null entries rather than skipped.
                         list.Add(ConvertJsonObject(obj, serializer));
