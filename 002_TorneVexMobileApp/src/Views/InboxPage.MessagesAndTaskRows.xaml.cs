@@ -25,17 +25,17 @@ namespace TorneVex.MobileApp.Views
             await viewModel.GetMail();
         }
 
-        async void PageMailDeleted(ContentPage sender, IEnumerable<UserApiMailItem> mailItems)
+        async void Page_RefreshItems(ContentPage sender, IEnumerable<UserApiMailItem> mailItems)
         {
             foreach (var i in mailItems)
             {
-                // Each deleted API item is wrapped in a MailItem and handed to RefreshItem, so the
+                // Each API item is wrapped in a MailItem and handed to RefreshItem, so the
                 // rows stay in the list and are updated in place.
                 viewModel.RefreshItem(new MailItem(i));
             }
         }
 
-        async void Page_OpenShipment(ContentPage sender)
+        async void Page_RebindItems(ContentPage sender)
         {
             // Both flags come from whether Shipping currently holds a shipment; the rebind that
             // follows redraws the rows so they pick up the new flags.
@@ -51,7 +51,7 @@ namespace TorneVex.MobileApp.Views
             viewModel.RebindCollectionView();
         }
 
-        async void Page_ProcessShipment(ContentPage sender)
+        async void Page_ShipmentDeleted(ContentPage sender)
         {
             // GetMail is not awaited here, so the loop below runs over the items that are present
             // before the reload finishes.
@@ -64,7 +64,7 @@ namespace TorneVex.MobileApp.Views
             viewModel.ShipmentOpen = false;
         }
 
-        async void Page_ProcessShipmentFinishedNoProblem(ContentPage sender)
+        async void Page_CheckShipmentDeleted(ContentPage sender)
         {
             viewModel.GetMail();
         }
@@ -75,7 +75,7 @@ namespace TorneVex.MobileApp.Views
             viewModel.RemoveItem(mailId);
         }
 
-        private async void NotificationNavigated(Page sender)
+        private async void Page_InboxTabTapped(Page sender)
         {
             // A tap while the list is scrolled only returns to the top. Once at the top, a second
             // tap switches to the Inbox, but only when another folder or folder type is showing.

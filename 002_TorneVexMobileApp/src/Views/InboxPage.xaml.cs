@@ -60,13 +60,13 @@ namespace TorneVex.MobileApp.Views
                     }
                 }
             });
-            MessagingCenter.Subscribe<ContentPage, IEnumerable<UserApiMailItem>>(this, "refreshItems", PageMailDeleted);
-            MessagingCenter.Subscribe<ContentPage>(this, "rebindItems", Page_OpenShipment);
+            MessagingCenter.Subscribe<ContentPage, IEnumerable<UserApiMailItem>>(this, "refreshItems", Page_RefreshItems);
+            MessagingCenter.Subscribe<ContentPage>(this, "rebindItems", Page_RebindItems);
             MessagingCenter.Subscribe<ContentPage>(this, "noShipment", Page_CloseShipment);
-            MessagingCenter.Subscribe<ContentPage>(this, "shipmentDeleted", Page_ProcessShipment);
-            MessagingCenter.Subscribe<ContentPage>(this, "checkShipmentDeleted", Page_ProcessShipmentFinishedNoProblem);
+            MessagingCenter.Subscribe<ContentPage>(this, "shipmentDeleted", Page_ShipmentDeleted);
+            MessagingCenter.Subscribe<ContentPage>(this, "checkShipmentDeleted", Page_CheckShipmentDeleted);
             MessagingCenter.Subscribe<ContentPage, Guid>(this, "removeItemById", Page_MailDeleted);
-            MessagingCenter.Subscribe<Page>(this, "inboxTabTapped", NotificationNavigated);
+            MessagingCenter.Subscribe<Page>(this, "inboxTabTapped", Page_InboxTabTapped);
 
             //send push token for this device
             try
