@@ -249,7 +249,7 @@ namespace TorneVex.MobileApp.Views
         }
         private async void Button_ViewPdf_Clicked(object sender, EventArgs e)
         {
-            MailItem task = (MailItem)((Button)sender).BindingContext;
+            MailItem mail = (MailItem)((Button)sender).BindingContext;
 
             // The share menu is offered only when at least one cloud integration or PDF email
             // recipient exists. Otherwise View runs at once without a menu.
@@ -261,13 +261,13 @@ namespace TorneVex.MobileApp.Views
                     Cancel = new ActionSheetOption("Cancel"),
                     Title = "PDF"
                 };
-                config.Add("View", async () => await PDF(task));
-                config.Add("Share", async () => await SharePDF(task));
+                config.Add("View", async () => await PDF(mail));
+                config.Add("Share", async () => await SharePDF(mail));
                 Acr.UserDialogs.UserDialogs.Instance.ActionSheet(config);
             }
             else
             {
-                await PDF(task);
+                await PDF(mail);
             }
         }
         #endregion
