@@ -25,10 +25,10 @@ namespace TorneVex.MobileApp.Views
 
         async void SelectableItemsView_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var viewModel = e.CurrentSelection.FirstOrDefault() as ForwardingAddressViewModel;
-            MessagingCenter.Send<ContentPage, Guid>(this, "setAddressId", viewModel.id);
+            var bank = e.CurrentSelection.FirstOrDefault() as ForwardingAddressViewModel;
+            MessagingCenter.Send<ContentPage, Guid>(this, "setAddressId", bank.id);
             // ".." returns to the previous page and passes the chosen id as a query parameter.
-            await Shell.Current.GoToAsync($"..?SelectedBankId={viewModel.id}");
+            await Shell.Current.GoToAsync($"..?SelectedBankId={bank.id}");
         }
     }
 }

@@ -21,9 +21,9 @@ namespace TorneVex.MobileApp.Views
             {
                 // Shell passes query values as URL-escaped strings. A null or non-numeric value
                 // leaves the current mode unchanged.
-                if (int.TryParse(Uri.UnescapeDataString(value ?? string.Empty), out var value1))
+                if (int.TryParse(Uri.UnescapeDataString(value ?? string.Empty), out var modeAsInt))
                 {
-                    _viewModel.Mode = (CheckAccountsViewModel.Modes) value1;
+                    _viewModel.Mode = (CheckAccountsViewModel.Modes) modeAsInt;
                 }
                 OnPropertyChanged(nameof(Mode));
             }
