@@ -1,5 +1,4 @@
 using System;
-using Connectivity = ElveRo.MobileClient;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TorneVex.MobileApp.ViewModels;
@@ -28,7 +27,7 @@ namespace TorneVex.MobileApp.Views
         {
             if (Shipment.CanUnsubmit)
             {
-                var response = await Connectivity.UnsubmitCheckShipment(Shipment.Id);
+                var response = await MobileClient.UnsubmitCheckShipment(Shipment.Id);
                 if (response.OK)
                 {
                     // Store the returned shipment before sending "rebindItems", so receivers
@@ -43,13 +42,13 @@ namespace TorneVex.MobileApp.Views
 
         private async void Button_Labels_Clicked(object sender, EventArgs e)
         {
-            var response = await Connectivity.GetShippingLabels(Shipment.Id);
+            var response = await MobileClient.GetShippingLabels(Shipment.Id);
             if (response.OK)
             {
                 await DependencyService.Get<IFileService>().SavePicture($"Check shipment #{Shipment.Id} labels.pdf", response.Content, ".pdf", "imagesFolder");
             }
             else
-                await Connectivity.HandleErrorResponse(response.BadResponse);
+                await MobileClient.HandleErrorResponse(response.BadResponse);
         }
 
         async void OnImageTapped(object sender, EventArgs e)
