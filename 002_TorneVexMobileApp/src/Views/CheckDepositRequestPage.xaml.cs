@@ -85,7 +85,7 @@ namespace TorneVex.MobileApp.Views
                 MessagingCenter.Send<ContentPage, IEnumerable<UserApiMailItem>>(this, "refreshItems", response.Content.MailItems);
                 // A shipment is left open when adding more checks, or when a deposit request comes
                 // back with no Submitted value.
-                if (!submit || !((ApiUserShipment<ApiUserDepositedCheck>)response.Content).Submitted.HasValue)
+                if (!submit || !response.Content.Submitted.HasValue)
                 {
                     Services.Shipping.OpenCheckShipment = response.Content;
                     MessagingCenter.Send<ContentPage>(this, "rebindItems");

@@ -49,8 +49,7 @@ namespace TorneVex.MobileApp.Views
             var response = await MobileClient.GetShippingLabels(Shipment.Id);
             if (response.OK)
             {
-                var fileService = DependencyService.Get<IFileService>();
-                await fileService.SavePicture($"Shipment #{Shipment.Id} labels.pdf", response.Content, ".pdf", "imagesFolder");
+                await DependencyService.Get<IFileService>().SavePicture($"Shipment #{Shipment.Id} labels.pdf", response.Content, ".pdf", "imagesFolder");
             }
             else
                 await MobileClient.HandleErrorResponse(response.BadResponse);
