@@ -57,7 +57,7 @@ namespace TorneVex.MobileApp.Views
                 await Shell.Current.GoToAsync("BanksPage");
                 return;
             }
-            await Shell.Current.GoToAsync("AddressesPage?Mode=1");
+            await Shell.Current.GoToAsync($"AddressesPage?Mode={(int)ViewModels.AddressesViewModel.Modes.Selecting}");
         }
 
         private async void OnCarrierOptionTapped(object sender, EventArgs e)
