@@ -15,7 +15,6 @@ using Acr.UserDialogs;
 using TorneVex.Models;
 using Xamarin.Essentials;
 using TorneVex.MobileApp.Utilities.Helpers;
-using System.Runtime.Versioning;
 
 namespace TorneVex.MobileApp.Views
 {
